@@ -265,7 +265,7 @@ public class CommonUIManager : MonoBehaviour
         });
     }
 
-    public void HideCaracter(Transform targetTrans, System.Action cb)
+    public void HideCaracter(Transform targetTrans, System.Action cb = null)
     {
 
         targetTrans.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1000, 0), 0.5f).OnComplete(() =>

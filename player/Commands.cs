@@ -1,0 +1,76 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Commands
+{
+    public static void Start(string persistentDataPath)
+    {
+        EngineHost.Reset();
+        EngineHost.Configure(Path.Combine(RepoRoot(), "src", "Assets", "StreamingAssets"), persistentDataPath);
+        Game.Register();
+        EngineHost.LoadScene("HomePage");
+    }
+
+    static string RepoRoot()
+    {
+        for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            if (Directory.Exists(Path.Combine(dir.FullName, "src", "Assets", "StreamingAssets"))) return dir.FullName;
+        return Directory.GetCurrentDirectory();
+    }
+
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                EngineHost.Wait(Number(words[1]));
+                break;
+            case "tap":
+                With(words, 2, go => EngineHost.Tap(go));
+                break;
+            case "drag":
+                if (words.Length == 4)
+                    With(words, 4, go => EngineHost.Drag(go, new Vector3(Number(words[2]), Number(words[3]), 0)));
+                else
+                    With(words, 3, go =>
+                    {
+                        var target = EngineHost.Find(words[2]);
+                        if (target == null) EngineHost.Print("not found: " + words[2]);
+                        else EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(EngineHost.ScreenPointOf(target)));
+                    });
+                break;
+            case "click":
+                With(words, 2, go => EngineHost.Click(go));
+                break;
+            case "look":
+                foreach (var l in EngineHost.Look()) EngineHost.Out?.WriteLine(l);
+                break;
+            case "pause":
+                EngineHost.Pause(true);
+                break;
+            case "resume":
+                EngineHost.Pause(false);
+                break;
+            default:
+                EngineHost.Print("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    static void With(string[] words, int count, Action<GameObject> act)
+    {
+        if (words.Length != count) { EngineHost.Print("usage: " + words[0] + (count == 2 ? " NAME" : " NAME TARGET | NAME X Y")); return; }
+        var go = EngineHost.Find(words[1]);
+        if (go == null) EngineHost.Print("not found: " + words[1]);
+        else act(go);
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public static class Game
+{
+    public static void Register()
+    {
+        EngineHost.RegisterScene("HomePage", HomePage.Build);
+        EngineHost.RegisterScene("Comic", Comic.Build);
+        EngineHost.RegisterScene("Map", Map.Build);
+
+        EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
+        EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
+        EngineHost.RegisterPrefab("RateUsPopUp", RateUsPopUpPrefab.Build);
+        EngineHost.RegisterPrefab("ConfirmPopUp", ConfirmPopUp.Build);
+        EngineHost.RegisterPrefab("ConfirmPopUpByYes", ConfirmPopUpByYes.Build);
+        EngineHost.RegisterPrefab("BackMapAlertPop", BackMapAlertPop.Build);
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelrorixEnums
+{
+    public enum LunchStage
+    {
+        none,
+        make,
+        eat
+    }
+}
