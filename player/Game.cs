@@ -14,5 +14,8 @@ public static class Game
         EngineHost.RegisterPrefab("ConfirmPopUp", ConfirmPopUp.Build);
         EngineHost.RegisterPrefab("ConfirmPopUpByYes", ConfirmPopUpByYes.Build);
         EngineHost.RegisterPrefab("BackMapAlertPop", BackMapAlertPop.Build);
+        EngineHost.RegisterPrefab("Alex", () => Kit.Character("Alex"));
+        EngineHost.RegisterPrefab("amanda", () => Kit.Character("amanda"));
+        EngineHost.RegisterPrefab("Smith", () => Kit.Character("Smith"));
     }
 }

@@ -5,12 +5,7 @@ public static class Comic
 {
     public static void Build()
     {
-        new GameObject("Main Camera").AddComponent<Camera>();
-        var view = new GameObject("ComicView").AddComponent<ComicView>();
-        view.finger = Kit.Sprite("finger", view.transform).transform;
-        view.arrow = Kit.Sprite("arrow", view.transform).transform;
-        view.finger.gameObject.SetActive(false);
-        view.arrow.gameObject.SetActive(false);
+        var view = Kit.View<ComicView>("ComicView", false);
         view.comicSpr1 = Kit.Sprite("comic1", view.transform, -12, 2.32f, 6, 2);
         view.comicSpr2 = Kit.Sprite("comic2", view.transform, 12, 0.23f, 6, 2);
         view.comicSpr3 = Kit.Sprite("comic3", view.transform, -12, -2.92f, 6, 2);

@@ -5,15 +5,7 @@ public static class HomePage
 {
     public static void Build()
     {
-        new GameObject("Main Camera").AddComponent<Camera>();
-        var input = new GameObject("SpriteLayerInputManager").AddComponent<SpriteLayerInputManager>();
-
-        var view = new GameObject("HomeView").AddComponent<HomeView>();
-        input.receiver = view.gameObject;
-        view.finger = Kit.Sprite("finger", view.transform).transform;
-        view.arrow = Kit.Sprite("arrow", view.transform).transform;
-        view.finger.gameObject.SetActive(false);
-        view.arrow.gameObject.SetActive(false);
+        var view = Kit.View<HomeView>("HomeView");
         view.bgSr = Kit.Sprite("bg", view.transform, 0, 0, 13.66f, 10);
         var logo = Kit.Touchable("LogoObj", view.transform, 0, 2.5f, 6, 2);
         view.logoTrans = logo.transform;

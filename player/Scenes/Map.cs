@@ -5,15 +5,7 @@ public static class Map
 {
     public static void Build()
     {
-        new GameObject("Main Camera").AddComponent<Camera>();
-        var input = new GameObject("SpriteLayerInputManager").AddComponent<SpriteLayerInputManager>();
-
-        var view = new GameObject("MapView").AddComponent<MapView>();
-        input.receiver = view.gameObject;
-        view.finger = Kit.Sprite("finger", view.transform).transform;
-        view.arrow = Kit.Sprite("arrow", view.transform).transform;
-        view.finger.gameObject.SetActive(false);
-        view.arrow.gameObject.SetActive(false);
+        var view = Kit.View<MapView>("MapView");
         view.bgSpr = Kit.Sprite("bg", view.transform, 0, 0, 13.66f, 10);
         view.RoleTrans = Kit.Sprite("Role", view.transform, -5, -3).transform;
         view.lvTransList = new List<Transform>();
