@@ -22,6 +22,11 @@ public static class Play
         foreach (var line in lines) Commands.Run(line);
     }
 
+    public static void ToMap()
+    {
+        Do("wait 6", "tap btnSpr", "wait 8", "click SkipBtn", "wait 4");
+    }
+
     public static bool Heard(string line) { return EngineHost.Printed.Contains(line); }
 
     public static GameObject Seen(string name) { return EngineHost.Find(name); }

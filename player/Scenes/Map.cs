@@ -33,6 +33,8 @@ public static class Map
         ui.btnHome = Kit.Button("btnHome", canvas, 440, -120, ui.OnHomeClick).GetComponent<RectTransform>();
         ui.btnReset = Kit.Button("btnReset", canvas, 440, -230, ui.OnResetClick).GetComponent<RectTransform>();
         ui.btnMoreGame = Kit.Button("btnMoreGame", canvas, 330, 320).GetComponent<RectTransform>();
+        foreach (var menuButton in new[] { ui.btnShop, ui.btnMusic, ui.btnMusicOff, ui.btnRateus, ui.btnHome, ui.btnReset })
+            menuButton.gameObject.SetActive(false);
 
         var controller = new GameObject("MapController").AddComponent<MapController>();
         controller.view = view;
