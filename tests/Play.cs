@@ -14,6 +14,7 @@ public static class Play
             File.WriteAllLines(Path.Combine(dir, "playerprefs.txt"), Array.ConvertAll(prefs, p => p.key + "=" + p.value));
         EngineHost.Out = null;
         UnityEngine.Random.InitState(7);
+        GameManager.Instance.ResetAll();
         Commands.Start(dir);
     }
 

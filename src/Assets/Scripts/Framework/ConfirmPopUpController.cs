@@ -1,53 +1,18 @@
-using UnityEngine;
-using UnityEngine.UI;
-
-public class ConfirmPopUpController : MonoBehaviour
+public class ConfirmPopUpController : PopUpController
 {
-    public Text messageText;
-
-    System.Action<bool> m_onResult;
-
     public static ConfirmPopUpController CreateAlert()
     {
-        ConfirmPopUpController alert = Instantiate(Resources.Load<ConfirmPopUpController>("ConfirmPopUp"));
-        GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
-        if (canvas != null)
-        {
-            alert.transform.SetParent(canvas.transform);
-        }
-        alert.transform.localScale = Vector3.one;
-        alert.transform.localPosition = Vector3.zero;
-        return alert;
+        return Create<ConfirmPopUpController>("ConfirmPopUp");
     }
 
     public void Show(string message, System.Action<bool> onResult)
     {
-        if (messageText != null)
-        {
-            messageText.text = message;
-        }
+        SetMessage(message);
         m_onResult = onResult;
-    }
-
-    public void OnYesClick()
-    {
-        Close(true);
     }
 
     public void OnNoClick()
     {
         Close(false);
-    }
-
-    void Close(bool result)
-    {
-        AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        System.Action<bool> callBack = m_onResult;
-        m_onResult = null;
-        Destroy(gameObject);
-        if (callBack != null)
-        {
-            callBack(result);
-        }
     }
 }

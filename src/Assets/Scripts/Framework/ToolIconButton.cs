@@ -27,14 +27,19 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         }
         if (isLock)
         {
-            AudioManager.Instance.PlaySoundEffect("UI/button_common");
-            Transform iapPu = Instantiate<Transform>(Resources.Load<Transform>("IapPopUp"));
-            iapPu.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-            iapPu.localScale = Vector3.one;
-            iapPu.localPosition = Vector3.zero;
+            OpenShop();
             return;
         }
         onClick.Invoke(gameObject);
+    }
+
+    public static void OpenShop()
+    {
+        AudioManager.Instance.PlaySoundEffect("UI/button_common");
+        Transform iapPu = Instantiate<Transform>(Resources.Load<Transform>("IapPopUp"));
+        iapPu.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        iapPu.localScale = Vector3.one;
+        iapPu.localPosition = Vector3.zero;
     }
 
     void SetGray(bool isGray)

@@ -27,11 +27,7 @@ public class UIToolIconButton : MonoBehaviour
         }
         if (m_isLock)
         {
-            AudioManager.Instance.PlaySoundEffect("UI/button_common");
-            Transform iapPu = Instantiate<Transform>(Resources.Load<Transform>("IapPopUp"));
-            iapPu.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-            iapPu.localScale = Vector3.one;
-            iapPu.localPosition = Vector3.zero;
+            ToolIconButton.OpenShop();
             return;
         }
         onClick.Invoke(gameObject);
