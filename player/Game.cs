@@ -11,9 +11,9 @@ public static class Game
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
         EngineHost.RegisterPrefab("RateUsPopUp", RateUsPopUpPrefab.Build);
-        EngineHost.RegisterPrefab("ConfirmPopUp", ConfirmPopUp.Build);
-        EngineHost.RegisterPrefab("ConfirmPopUpByYes", ConfirmPopUpByYes.Build);
-        EngineHost.RegisterPrefab("BackMapAlertPop", BackMapAlertPop.Build);
+        EngineHost.RegisterPrefab("ConfirmPopUp", () => Kit.Alert<ConfirmPopUpController>("ConfirmPopUp", true));
+        EngineHost.RegisterPrefab("ConfirmPopUpByYes", () => Kit.Alert<ConfirmPopUpByYesController>("ConfirmPopUpByYes", false));
+        EngineHost.RegisterPrefab("BackMapAlertPop", () => Kit.Alert<BackMapAlertPopController>("BackMapAlertPop", true));
         EngineHost.RegisterPrefab("Alex", () => Kit.Character("Alex"));
         EngineHost.RegisterPrefab("amanda", () => Kit.Character("amanda"));
         EngineHost.RegisterPrefab("Smith", () => Kit.Character("Smith"));

@@ -19,9 +19,4 @@ public class BackMapAlertPopController : PopUpController
     {
         m_onResult = onResult;
     }
-
-    public void OnNoClick()
-    {
-        Close(false);
-    }
 }

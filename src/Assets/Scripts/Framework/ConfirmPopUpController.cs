@@ -10,9 +10,4 @@ public class ConfirmPopUpController : PopUpController
         SetMessage(message);
         m_onResult = onResult;
     }
-
-    public void OnNoClick()
-    {
-        Close(false);
-    }
 }

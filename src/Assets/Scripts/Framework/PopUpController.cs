@@ -33,6 +33,11 @@ public class PopUpController : MonoBehaviour
         Close(true);
     }
 
+    public void OnNoClick()
+    {
+        Close(false);
+    }
+
     protected void Close(bool result)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
