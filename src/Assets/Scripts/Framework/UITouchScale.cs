@@ -14,7 +14,6 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
             m_scale = transform.localScale;
             m_isSaved = true;
         }
-        transform.DOKill();
         transform.DOScale(m_scale * 0.9f, 0.1f);
     }
 
@@ -24,7 +23,6 @@ public class UITouchScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         {
             return;
         }
-        transform.DOKill();
         transform.DOScale(m_scale, 0.1f);
     }
 }
