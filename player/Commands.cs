@@ -45,6 +45,16 @@ public static class Commands
                         else EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(EngineHost.ScreenPointOf(target)));
                     });
                 break;
+            case "hold":
+                With(words, 3, go =>
+                {
+                    Vector3 at = EngineHost.ScreenPointOf(go);
+                    EngineHost.Press(at);
+                    EngineHost.Wait(Number(words[2]));
+                    EngineHost.Release(at);
+                    EngineHost.Step();
+                });
+                break;
             case "click":
                 With(words, 2, go => EngineHost.Click(go));
                 break;
@@ -68,7 +78,7 @@ public static class Commands
 
     static void With(string[] words, int count, Action<GameObject> act)
     {
-        if (words.Length != count) { EngineHost.Print("usage: " + words[0] + (count == 2 ? " NAME" : " NAME TARGET | NAME X Y")); return; }
+        if (words.Length != count) { EngineHost.Print("usage: " + words[0] + (count == 2 ? " NAME" : words[0] == "hold" ? " NAME SECONDS" : " NAME TARGET | NAME X Y")); return; }
         var go = EngineHost.Find(words[1]);
         if (go == null) EngineHost.Print("not found: " + words[1]);
         else act(go);
