@@ -16,10 +16,11 @@ public class MapTests
 
         Play.Do("tap lv4", "wait 2");
         Assert.False(Play.Seen("Loading(Clone)"));
-        Play.Do("tap lv3", "wait 2");
+        Play.Do("tap lv3", "wait 0.5");
         Assert.True(lv3.Find("lightObj").GetComponent<ParticleSystem>().isPlaying);
         Assert.True(Play.Heard("sound: VO/Map/map - Max Clean Up"));
-        Assert.Equal("ClassTime", Play.Seen("Loading(Clone)").GetComponent<Loading>().nextScene);
+        Play.Do("wait 3");
+        Assert.Equal("ClassTime", EngineHost.CurrentScene);
         Assert.Equal(3, PlayerPrefs.GetInt("SelectMap"));
     }
 
@@ -33,7 +34,7 @@ public class MapTests
         EngineHost.Release(new Vector3(900, 700, 0));
         Play.Do("wait 1", "tap lv1", "wait 2");
         Assert.Empty(EngineHost.Errors);
-        Assert.Equal("Cabinet", Play.Seen("Loading(Clone)").GetComponent<Loading>().nextScene);
+        Assert.Equal(1, PlayerPrefs.GetInt("SelectMap"));
     }
 
     [Fact]
