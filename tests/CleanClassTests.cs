@@ -1,0 +1,91 @@
+using UnityEngine;
+using Xunit;
+
+public class CleanClassTests
+{
+    static readonly string[] Food = { "appleGarbage", "breadGarbage", "bananaGarbage", "pizzaGarbage" };
+    static readonly string[] Drinks = { "drinkGarbage", "waterGarbage", "spitballGarbage", "milkGarbage" };
+
+    static void OpenLevel(bool paid = false)
+    {
+        Play.Start(("DoneMap", 1));
+        if (paid) Store.MarkBought(Store.Levels);
+        Play.Do("wait 6", "tap btnSpr", "wait 7", "click SkipBtn", "wait 4", "tap lv2", "wait 5");
+    }
+
+    static void SkipLineAndClearFloor()
+    {
+        Play.Do("click showBtn", "wait 2");
+        foreach (var piece in Food) Play.Do("drag " + piece + " NRTCBc2d", "wait 2.5");
+        foreach (var piece in Drinks) Play.Do("drag " + piece + " RGCBc2d", "wait 2.5");
+        Play.Do("wait 2");
+    }
+
+    static void Mop(int strokes)
+    {
+        for (int i = 0; i < strokes; i++) Play.Do("wait 0.5", "drag mop waterSpr");
+    }
+
+    static void SetChairsUp()
+    {
+        foreach (var chair in new[] { "Chair2Spr", "Chair4Spr" })
+            Play.Do("tap " + chair, "wait 0.3", "tap " + chair, "wait 0.3", "tap " + chair, "wait 0.3");
+        Play.Do("wait 1");
+    }
+
+    static void Decorate(string tool, string icon)
+    {
+        Play.Do("tap " + tool, "wait 2", "click " + icon, "wait 0.5", "click btnRight", "wait 2");
+    }
+
+    static string Picture(string name) { return Play.Seen(name).GetComponent<SpriteRenderer>().sprite.texture.name; }
+
+    static float WaterAlpha() { return Play.Seen("waterSpr").GetComponent<SpriteRenderer>().color.a; }
+
+    [Fact]
+    public void CleaningAndDecoratingTheClassroomOpensLevelThree()
+    {
+        OpenLevel(paid: true);
+        Assert.True(Play.Heard("sound: VO/Story/Miss Smith/lv2/1 - oh no the classroom is in a mess"));
+        Assert.Contains("classroom", Play.Seen("Smith").GetComponentInChildren<TextMesh>().text);
+
+        SkipLineAndClearFloor();
+        Assert.True(Play.Heard("sound: VO/Tools/lv2/garbage"));
+        Assert.Null(Play.Seen("milkGarbage"));
+        Assert.True(Play.Heard("sound: VO/Tools/lv2/water"));
+
+        Mop(6);
+        Assert.InRange(WaterAlpha(), 0.1f, 0.9f);
+        Assert.True(Play.Seen("Bar").GetComponent<RectTransform>().sizeDelta.x > 0);
+        Mop(8);
+        Play.Do("wait 1");
+        Assert.Equal(0, WaterAlpha());
+        Assert.True(Play.Heard("sound: VO/Tools/lv2/chair"));
+
+        SetChairsUp();
+        Assert.Equal(0, Play.Seen("Chair2Spr").transform.localEulerAngles.z);
+        Assert.Equal(0, Play.Seen("Chair4Spr").transform.localEulerAngles.z);
+
+        Decorate("BlackBoardSpr", "item_2");
+        Decorate("FlagSpr", "item_3");
+        Decorate("ChairSpr", "item_1");
+        Decorate("DeskSpr", "item_4");
+        Assert.Equal("Lv2/Blackboard/blackboard_02.png", Picture("blackBoard"));
+        Assert.Equal("Lv2/Flag/flag_03.png", Picture("flag"));
+        Assert.Equal("Lv2/Chair/chair_01.png", Picture("Chair1Spr"));
+        Assert.Equal("Lv2/Desk/desk_04.png", Picture("Desk3Spr"));
+        foreach (var tool in new[] { "BlackBoardTool", "FlagTool", "ChairTool", "DeskTool" })
+            Assert.True(Play.Seen(tool).transform.Find("RightSpr").gameObject.activeSelf);
+
+        Play.Do("wait 1", "click buttonFinish", "wait 1");
+        Assert.Equal(2, PlayerPrefs.GetInt("GetMap"));
+        Assert.Equal(2, PlayerPrefs.GetInt("DoneMap"));
+        Assert.Equal(1, PlayerPrefs.GetInt("rateUs"));
+        Play.Do("wait 1");
+        Assert.True(Play.Heard("sound: VO/Story/Miss Smith/lv2/2 - Now it’s time for class to begin!"));
+        Play.Do("wait 8");
+        Assert.Equal("Map", EngineHost.CurrentScene);
+        Play.Do("tap lv3");
+        Assert.True(Play.Heard("sound: VO/Map/map - Max Clean Up"));
+    }
+}
