@@ -13,11 +13,11 @@ public class CleanClassTests
         Play.Do("wait 6", "tap btnSpr", "wait 7", "click SkipBtn", "wait 4", "tap lv2", "wait 5");
     }
 
-    static void SkipLineAndClearFloor()
+    static void ClearFloor()
     {
-        Play.Do("click showBtn", "wait 2");
-        foreach (var piece in Food) Play.Do("drag " + piece + " NRTCBc2d", "wait 2.5");
-        foreach (var piece in Drinks) Play.Do("drag " + piece + " RGCBc2d", "wait 2.5");
+        Play.Do("wait 2");
+        foreach (var piece in Food) Play.Do("drag " + piece + " NRTC", "wait 2.5");
+        foreach (var piece in Drinks) Play.Do("drag " + piece + " RGC", "wait 2.5");
         Play.Do("wait 2");
     }
 
@@ -47,9 +47,13 @@ public class CleanClassTests
     {
         OpenLevel(paid: true);
         Assert.True(Play.Heard("sound: VO/Story/Miss Smith/lv2/1 - oh no the classroom is in a mess"));
-        Assert.Contains("classroom", Play.Seen("Smith").GetComponentInChildren<TextMesh>().text);
+        var line = Play.Seen("Smith").transform.Find("Dialog");
+        Assert.Contains("classroom", line.GetComponentInChildren<TextMesh>().text);
+        Assert.NotEqual(Vector3.zero, line.localScale);
+        Play.Do("click showBtn");
+        Assert.Equal(Vector3.zero, line.localScale);
 
-        SkipLineAndClearFloor();
+        ClearFloor();
         Assert.True(Play.Heard("sound: VO/Tools/lv2/garbage"));
         Assert.Null(Play.Seen("milkGarbage"));
         Assert.True(Play.Heard("sound: VO/Tools/lv2/water"));
@@ -87,5 +91,67 @@ public class CleanClassTests
         Assert.Equal("Map", EngineHost.CurrentScene);
         Play.Do("tap lv3");
         Assert.True(Play.Heard("sound: VO/Map/map - Max Clean Up"));
+    }
+
+    [Fact]
+    public void GarbageDroppedOnTheWrongBinFliesBack()
+    {
+        OpenLevel();
+        Play.Do("click showBtn", "wait 2");
+        Vector3 apple = Play.Seen("appleGarbage").transform.position, milk = Play.Seen("milkGarbage").transform.position;
+        Play.Do("drag appleGarbage RGC", "wait 1", "drag milkGarbage NRTC", "wait 1");
+        Assert.Equal(apple, Play.Seen("appleGarbage").transform.position);
+        Assert.Equal(milk, Play.Seen("milkGarbage").transform.position);
+        Assert.False(Play.Heard("sound: Tools/garbage"));
+
+        Play.Do("drag appleGarbage NRTC", "wait 2.5", "drag milkGarbage RGC", "wait 2.5");
+        Assert.Null(Play.Seen("appleGarbage"));
+        Assert.Null(Play.Seen("milkGarbage"));
+        Assert.Equal(2, EngineHost.Printed.FindAll(l => l == "sound: Tools/garbage").Count);
+    }
+
+    [Fact]
+    public void MoppingTheDryFloorLeavesTheWaterAndTheChairsWait()
+    {
+        OpenLevel();
+        Play.Do("click showBtn");
+        ClearFloor();
+        Play.Do("drag mop 5 2");
+        Assert.Equal(0, Play.Seen("Bar").GetComponent<RectTransform>().sizeDelta.x);
+        Play.Do("wait 0.5", "drag mop -5 2", "wait 1");
+        Assert.Equal(1, WaterAlpha());
+        Play.Do("tap Chair2Spr", "wait 0.5");
+        Assert.Equal(90, Play.Seen("Chair2Spr").transform.localEulerAngles.z);
+        Assert.False(Play.Seen("Chair2Spr").transform.Find("psps").GetComponent<ParticleSystem>().isPlaying);
+    }
+
+    [Fact]
+    public void PaidChairToolAndIconsOpenTheShopUntilBought()
+    {
+        OpenLevel();
+        Play.Do("click showBtn");
+        ClearFloor();
+        Mop(14);
+        Play.Do("wait 1");
+        SetChairsUp();
+        Assert.Equal(Color.gray, Play.Seen("ChairSpr").GetComponent<SpriteRenderer>().color);
+        Play.Do("tap ChairSpr", "wait 2");
+        var shop = Play.Seen("IapPopUp(Clone)");
+        Assert.NotNull(shop);
+        Assert.Null(Play.Seen("chairIcons"));
+        Assert.False(Play.Heard("sound: VO/Tools/lv2/chairColor"));
+
+        Play.Do("tap BlackBoardSpr", "wait 2", "click item_5", "wait 0.5");
+        Assert.NotSame(shop, Play.Seen("IapPopUp(Clone)"));
+        Assert.NotEqual("Lv2/Blackboard/blackboard_05.png", Picture("blackBoard"));
+        Store.MarkBought(Store.Contents);
+        Play.Do("click item_5", "wait 0.5", "click btnRight", "wait 2");
+        Assert.Equal("Lv2/Blackboard/blackboard_05.png", Picture("blackBoard"));
+
+        Store.MarkBought(Store.Levels);
+        Assert.Equal(Color.white, Play.Seen("ChairSpr").GetComponent<SpriteRenderer>().color);
+        Play.Do("tap ChairSpr", "wait 2");
+        Assert.True(Play.Heard("sound: VO/Tools/lv2/chairColor"));
+        Assert.NotNull(Play.Seen("chairIcons"));
     }
 }
