@@ -8,6 +8,7 @@ public static class Game
         EngineHost.RegisterScene("Comic", Comic.Build);
         EngineHost.RegisterScene("Map", Map.Build);
         EngineHost.RegisterScene("ClassTime", ClassTime.Build);
+        EngineHost.RegisterScene("CleanClass", CleanClass.Build);
 
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
