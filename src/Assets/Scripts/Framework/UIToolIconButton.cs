@@ -21,10 +21,6 @@ public class UIToolIconButton : MonoBehaviour
 
     public void OnPointerClickByOther()
     {
-        if (!GameManager.Instance.canClick)
-        {
-            return;
-        }
         if (m_isLock)
         {
             AudioManager.Instance.PlaySoundEffect("UI/button_common");
