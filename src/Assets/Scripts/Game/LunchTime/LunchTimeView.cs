@@ -1553,9 +1553,9 @@ public class LunchTimeView : CommonViewManager
         burgerTrans.GetComponent<SpriteDrag>().enabled = true;
         burgerTrans.GetComponent<SpriteRenderer>().sortingOrder = 33;
         burgerTrans.gameObject.SetActive(true);
-        burger4Trans.gameObject.SetActive(false);
-        burger5Trans.gameObject.SetActive(false);
-        burger6Trans.gameObject.SetActive(false);
+        burger1Trans.gameObject.SetActive(false);
+        burger2Trans.gameObject.SetActive(false);
+        burger3Trans.gameObject.SetActive(false);
 
         hamburgerGameObj.SetActive(false);
     }
