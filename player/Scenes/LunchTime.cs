@@ -15,19 +15,19 @@ public static class LunchTime
         view.maskObj = Kit.Sprite("mask", root, 0, 0, 13.66f, 10).gameObject;
         view.maskObj.SetActive(false);
 
-        SpriteRenderer Shown(string name, Transform parent, float x, float y)
-        {
-            var sr = Kit.Sprite(name, parent, x, y);
-            Kit.Obj("ps", sr.transform).AddComponent<ParticleSystem>();
-            sr.gameObject.SetActive(false);
-            return sr;
-        }
         Transform Drag(string name, Transform parent, float x, float y, float scale = 1, bool on = true)
         {
             var t = Kit.Touchable(name, parent, x, y).transform;
             t.localScale = Vector3.one * scale;
             t.gameObject.AddComponent<SpriteDrag>().enabled = on;
             return t;
+        }
+        SpriteRenderer Shown(string name, Transform parent, float x, float y, bool food = false)
+        {
+            var sr = food ? Drag(name, parent, x, y, 1, false).GetComponent<SpriteRenderer>() : Kit.Sprite(name, parent, x, y);
+            Kit.Obj("ps", sr.transform).AddComponent<ParticleSystem>();
+            sr.gameObject.SetActive(false);
+            return sr;
         }
         BoxCollider2D Target(string name, Transform parent, float x, float y, float w, float h, bool on = false)
         {
@@ -39,15 +39,11 @@ public static class LunchTime
 
         view.tableSpr = Shown("tableSpr", root, 0.43f, -3.2f);
         view.plateSPr = Shown("plateSpr", root, 0.71f, -2.48f);
-        view.fruitSpr = Shown("fruitSpr", root, -0.87f, -1.49f);
-        Kit.Box(view.fruitSpr);
-        view.fruitSpr.gameObject.AddComponent<SpriteDrag>().enabled = false;
+        view.fruitSpr = Shown("fruitSpr", root, -0.87f, -1.49f, true);
         for (int i = 1; i <= 6; i++) Kit.Sprite("fruit1_" + i, view.fruitSpr.transform).gameObject.SetActive(false);
         view.cakeObj = Kit.Obj("cakeObj", root, 1.98f, -1.33f);
         Kit.Sprite("temp", view.cakeObj.transform);
-        view.cakeSpr = Shown("cakeSpr", view.cakeObj.transform, 0, 0);
-        Kit.Box(view.cakeSpr);
-        view.cakeSpr.gameObject.AddComponent<SpriteDrag>().enabled = false;
+        view.cakeSpr = Shown("cakeSpr", view.cakeObj.transform, 0, 0, true);
         view.cakeObj.SetActive(false);
         view.burgerObj = Drag("burgerObj", root, 0.755f, -2.16f, 1, false).gameObject;
         view.burgerObj.SetActive(false);
