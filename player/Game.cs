@@ -9,6 +9,7 @@ public static class Game
         EngineHost.RegisterScene("Map", Map.Build);
         EngineHost.RegisterScene("ClassTime", ClassTime.Build);
         EngineHost.RegisterScene("CleanClass", CleanClass.Build);
+        EngineHost.RegisterScene("LunchTime", LunchTime.Build);
 
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
