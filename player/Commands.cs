@@ -40,7 +40,7 @@ public static class Commands
                 else
                     With(words, 3, go =>
                     {
-                        var target = EngineHost.Find(words[2]);
+                        var target = EngineHost.Find(words[2], Touchable);
                         if (target == null) EngineHost.Print("not found: " + words[2]);
                         else EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(EngineHost.ScreenPointOf(target)));
                     });
@@ -56,7 +56,7 @@ public static class Commands
                 });
                 break;
             case "click":
-                With(words, 2, go => EngineHost.Click(go));
+                With(words, 2, go => EngineHost.Click(go), Pressable);
                 break;
             case "look":
                 foreach (var l in EngineHost.Look()) EngineHost.Out?.WriteLine(l);
@@ -76,10 +76,17 @@ public static class Commands
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-    static void With(string[] words, int count, Action<GameObject> act)
+    static bool Touchable(GameObject go) { return go.GetComponent<Collider2D>() != null; }
+
+    static bool Pressable(GameObject go)
+    {
+        return go.GetComponent<UnityEngine.UI.Selectable>() != null || go.GetComponent<UnityEngine.EventSystems.IEventSystemHandler>() != null;
+    }
+
+    static void With(string[] words, int count, Action<GameObject> act, Predicate<GameObject> prefer = null)
     {
         if (words.Length != count) { EngineHost.Print("usage: " + words[0] + (count == 2 ? " NAME" : words[0] == "hold" ? " NAME SECONDS" : " NAME TARGET | NAME X Y")); return; }
-        var go = EngineHost.Find(words[1]);
+        var go = EngineHost.Find(words[1], prefer ?? Touchable);
         if (go == null) EngineHost.Print("not found: " + words[1]);
         else act(go);
     }

@@ -99,12 +99,17 @@ namespace UnityEngine
             return new List<GameObject>(s_live);
         }
 
-        public static GameObject Find(string name)
+        public static GameObject Find(string name, Predicate<GameObject> prefer = null)
         {
             var live = LiveObjects();
+            GameObject found = null;
             for (int i = live.Count - 1; i >= 0; i--)
-                if (live[i].name == name && live[i].activeInHierarchy) return live[i];
-            return null;
+                if (live[i].name == name && live[i].activeInHierarchy)
+                {
+                    if (prefer == null || prefer(live[i])) return live[i];
+                    found = found ?? live[i];
+                }
+            return found;
         }
 
         public static void LoadScene(string name)
