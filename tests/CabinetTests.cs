@@ -83,4 +83,67 @@ public class CabinetTests
         Play.Do("wait 3", "tap lv2");
         Assert.True(Play.Heard("sound: VO/Map/map - On the Road Game"));
     }
+
+    [Fact]
+    public void ToolsWaitForTheirStepAndAWrongDropFliesBack()
+    {
+        Reach(1);
+        Play.Do("drag cloth clothCollider", "drag garbage1 garbageCollider", "drag dustbin 3 3", "wait 1.5");
+        Assert.Null(Play.Seen("trueCloth"));
+        Assert.Equal("DragTool", Play.Seen("cloth").transform.parent.name);
+        Assert.Equal("cabinet", Play.Seen("garbage1").transform.parent.name);
+        Assert.Equal(Vector3.zero, Play.Seen("dustbin").transform.localPosition);
+        Assert.False(Play.Heard("sound: Tools/garbage"));
+        Play.Do("drag dustbin dustbinCollider", "wait 1.5", "drag garbage1 garbageCollider", "wait 3");
+        Assert.True(Play.Heard("sound: Tools/garbage"));
+        Assert.False(Ticked("DustbinTool"));
+    }
+
+    [Fact]
+    public void TheTowelIsDoneOnlyWhenEverySpotIsWiped()
+    {
+        Reach(1);
+        Play.Do("drag towel 3 -3", "wait 1", "drag towel dirt1", "wait 1", "drag towel dirt1", "wait 2");
+        Assert.True(Play.Heard("sound: Tools/swab"));
+        Assert.False(Ticked("TowelTool"));
+        Assert.Equal("TowelTool", Play.Seen("towel").transform.parent.name);
+        Play.Do("drag towel dirt2", "wait 1", "drag towel dirt2", "wait 2");
+        Assert.True(Ticked("TowelTool"));
+        Assert.Null(Play.Seen("Progress"));
+    }
+
+    [Fact]
+    public void TheCloseButtonResetsAMiniGame()
+    {
+        Reach(3);
+        Play.Do("drag bk1 sgBookCollider", "wait 2", "tap CloseBtn", "wait 1.5");
+        Assert.Null(Play.Seen("Game1"));
+        Assert.Equal("DragTool", Play.Seen("book").transform.parent.name);
+        Play.Do("drag book bookCollider", "wait 2");
+        Assert.Equal(new Vector3(-1.41f, -2.17f, 0), Play.Seen("bk1").transform.localPosition);
+        Play.Do("drag bk1 sgBookCollider", "wait 2", "drag bk2 sgBookCollider", "wait 2", "drag bk3 sgBookCollider", "wait 3");
+        Assert.False(Ticked("DragTool"));
+        Play.Do("drag bk4 sgBookCollider", "wait 3", "drag schedule scheduleCollider", "wait 2");
+        Assert.True(Ticked("DragTool"));
+        Play.Do("drag tag1 sgc1", "wait 2", "tap CloseBtn", "wait 1.5");
+        Assert.Null(Play.Seen("Game2"));
+        Play.Do("drag schedule scheduleCollider", "wait 2");
+        Assert.Equal(new Vector3(1.89f, -0.34f, 0), Play.Seen("tag1").transform.localPosition);
+    }
+
+    [Fact]
+    public void StickersStayOnlyOnTheScheduleAndPaidOnesOpenTheShop()
+    {
+        Reach(5);
+        Play.Do("drag MySticker -3 -3", "wait 0.5");
+        Assert.Equal(0, Stickers());
+        Play.Do("click item_3", "wait 0.5");
+        Assert.NotNull(Play.Seen("IapPopUp(Clone)"));
+        Assert.Equal(Color.gray, Play.Seen("item_3").GetComponent<UnityEngine.UI.Image>().color);
+        Assert.Equal(0, Stickers());
+        Store.MarkBought(Store.Contents);
+        Play.Do("click item_3", "wait 0.5");
+        Assert.Equal(1, Stickers());
+        Assert.Equal("Lv1/Sticker/sticker_3.png", Play.Seen("MySticker").GetComponent<SpriteRenderer>().sprite.texture.name);
+    }
 }
