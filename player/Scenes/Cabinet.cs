@@ -23,6 +23,11 @@ public static class Cabinet
             return sr.transform;
         }
         ParticleSystem Ps(string name, Transform parent) { return Kit.Obj(name, parent).AddComponent<ParticleSystem>(); }
+        T Hidden<T>(T c) where T : Component
+        {
+            c.gameObject.SetActive(false);
+            return c;
+        }
 
         view.bgTrans = Kit.Obj("bgTrans", view.transform).transform;
         view.bgSpr = Kit.Sprite("bg", view.bgTrans, 0, 0, 13.66f, 10);
@@ -52,24 +57,20 @@ public static class Cabinet
         view.shoesBc2d = Box("shoesCollider", view.colliderObj.transform, 0.2f, -1.63f, 0.7f, 0.6f);
         view.bookBc2d = Box("bookCollider", view.colliderObj.transform, -0.3f, 0.3f, 1, 0.5f);
         view.scheduleBc2d = Box("scheduleCollider", view.colliderObj.transform, 1.8f, 0.8f, 1, 1.2f);
-        view.trueClothTrans = Kit.Sprite("trueCloth", cabinet, 0.15f, 1.75f).transform;
-        view.trueClothTrans.gameObject.SetActive(false);
+        view.trueClothTrans = Hidden(Kit.Sprite("trueCloth", cabinet, 0.15f, 1.75f)).transform;
         view.oldBook = Kit.Sprite("oldBook", cabinet, -0.3f, 0.3f).gameObject;
-        view.newBook = Kit.Sprite("newBook", cabinet, -0.3f, 0.3f).gameObject;
-        view.newBook.SetActive(false);
-        view.newSchedule = Kit.Sprite("newSchedule", cabinet, 1.8f, 0.8f).gameObject;
-        view.newSchedule.SetActive(false);
+        view.newBook = Hidden(Kit.Sprite("newBook", cabinet, -0.3f, 0.3f)).gameObject;
+        view.newSchedule = Hidden(Kit.Sprite("newSchedule", cabinet, 1.8f, 0.8f)).gameObject;
         view.saveParentTrans = Kit.Obj("saveParent", cabinet).transform;
         view.stickerSaveObj = Kit.Obj("stickers", cabinet);
-        view.stickerCloneObj = Kit.Sprite("stickerClone", view.transform).gameObject;
-        view.stickerCloneObj.SetActive(false);
-        cabinet.gameObject.SetActive(false);
+        view.stickerCloneObj = Hidden(Kit.Sprite("stickerClone", view.transform)).gameObject;
+        Hidden(cabinet);
 
         view.toolsTrans = Kit.Obj("tools", view.transform, -1, -5).transform;
         Transform Slot(string name, float y)
         {
             var slot = Kit.Obj(name, view.toolsTrans, -4.6f, y).transform;
-            Kit.Sprite("RightSpr", slot, 0.4f, 0.4f, 0.3f, 0.3f).gameObject.SetActive(false);
+            Hidden(Kit.Sprite("RightSpr", slot, 0.4f, 0.4f, 0.3f, 0.3f));
             return slot;
         }
         var dragSlot = Slot("DragTool", 5.9f);
@@ -89,14 +90,14 @@ public static class Cabinet
         view.cpantsTrans = Drag(Kit.Sprite("PantsSpr", clothSlot));
         view.useToolsTransList = new List<Transform> { view.dustbinTrans, view.towelTrans, view.clothTrans, view.ballTrans, view.shoesTrans,
             view.bookTrans, view.scheduleTrans, view.stickerTrans, view.cclothTrans, view.cpantsTrans };
-        foreach (var t in new[] { view.ballTrans, view.shoesTrans, view.bookTrans, view.cpantsTrans }) t.gameObject.SetActive(false);
+        foreach (var t in new[] { view.ballTrans, view.shoesTrans, view.bookTrans, view.cpantsTrans }) Hidden(t);
         foreach (var t in new[] { view.clothTrans, view.scheduleTrans, view.stickerTrans, view.cclothTrans }) t.GetComponent<SpriteRenderer>().color = Color.gray;
         view.cloth1 = view.clothTrans.GetComponent<SpriteRenderer>().sprite;
         view.cloth2 = Kit.Blank();
 
-        view.maskObj = Kit.Touchable("mask", view.transform, 0, 0, 13.66f, 10).gameObject;
-        view.maskObj.GetComponent<SpriteRenderer>().sortingOrder = 40;
-        view.maskObj.SetActive(false);
+        var mask = Hidden(Kit.Touchable("mask", view.transform, 0, 0, 13.66f, 10));
+        mask.sortingOrder = 40;
+        view.maskObj = mask.gameObject;
         view.sgTrans = Kit.Obj("sg", view.transform).transform;
         view.sgTrans.localScale = Vector3.zero;
         var game1 = Kit.Obj("Game1", view.sgTrans).transform;
@@ -105,7 +106,7 @@ public static class Cabinet
         view.sgGame1List = new List<Transform>();
         float[,] books = { { -1.41f, -2.17f }, { 0.06f, -2.25f }, { 2.47f, -2.3f }, { 1.32f, -2.16f } };
         for (int i = 0; i < 4; i++) view.sgGame1List.Add(Drag(Kit.Sprite("bk" + (i + 1), game1, books[i, 0], books[i, 1], 0.5f, 0.7f), 45, 2));
-        game1.gameObject.SetActive(false);
+        Hidden(game1);
         var game2 = Kit.Obj("Game2", view.sgTrans).transform;
         Kit.Touchable("CloseBtn", game2, 3, 2.5f).sortingOrder = 46;
         view.sgScheduleBc2dList = new List<BoxCollider2D>();
@@ -119,7 +120,7 @@ public static class Cabinet
             Ps("ps", tag);
             view.sgGame2List.Add(tag);
         }
-        game2.gameObject.SetActive(false);
+        Hidden(game2);
 
         var alex = Kit.Character("alex");
         view.alexTrans = alex.transform;
@@ -129,20 +130,14 @@ public static class Cabinet
         view.alexBodyPart = Kit.Obj("BodyPart", view.alexTrans).AddComponent<BodyPart>();
         var body = view.alexBodyPart;
         body.armature = alex.GetComponent<Bone2D.Armature>();
-        SpriteRenderer Part(string name, bool active)
-        {
-            var sr = Kit.Sprite(name, body.transform);
-            sr.gameObject.SetActive(active);
-            return sr;
-        }
-        body.body = Part("body", false);
-        body.armL = Part("armL", false);
-        body.armR = Part("armR", false);
-        body.phip = Part("phip", false);
-        body.oldBody = Part("oldBody", true).gameObject;
-        body.oldArmL = Part("oldArmL", true).gameObject;
-        body.oldArmR = Part("oldArmR", true).gameObject;
-        body.oldHip = Part("oldHip", true).gameObject;
+        body.body = Hidden(Kit.Sprite("body", body.transform));
+        body.armL = Hidden(Kit.Sprite("armL", body.transform));
+        body.armR = Hidden(Kit.Sprite("armR", body.transform));
+        body.phip = Hidden(Kit.Sprite("phip", body.transform));
+        body.oldBody = Kit.Sprite("oldBody", body.transform).gameObject;
+        body.oldArmL = Kit.Sprite("oldArmL", body.transform).gameObject;
+        body.oldArmR = Kit.Sprite("oldArmR", body.transform).gameObject;
+        body.oldHip = Kit.Sprite("oldHip", body.transform).gameObject;
         view.cclothBc2d = Box("cclothCollider", view.alexTrans, -1.44f, 4.32f, 1.4f, 1.2f);
         view.cpantsBc2d = Box("cpantsCollider", view.alexTrans, -1.47f, 3.05f, 1.2f, 0.9f);
 
@@ -169,14 +164,12 @@ public static class Cabinet
                 button.isLock = i > 2;
                 button.onClick.AddListener(onClick);
             }
-            bar.gameObject.SetActive(false);
-            return bar;
+            return Hidden(bar);
         }
         ui.stickerIcons = Icons("stickerIcons", view.OnStickerClick);
         ui.clothIcons = Icons("clothIcons", view.ChangeCloth);
         ui.pantsIcons = Icons("pantsIcons", view.ChangePants);
-        ui.showBtn = Kit.Button("showBtn", canvas, 0, 0, ui.NoSeeShow).gameObject;
-        ui.showBtn.SetActive(false);
+        ui.showBtn = Hidden(Kit.Button("showBtn", canvas, 0, 0, ui.NoSeeShow)).gameObject;
 
         var controller = new GameObject("CabinetController").AddComponent<CabinetController>();
         controller.view = view;
