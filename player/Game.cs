@@ -10,6 +10,7 @@ public static class Game
         EngineHost.RegisterScene("ClassTime", ClassTime.Build);
         EngineHost.RegisterScene("CleanClass", CleanClass.Build);
         EngineHost.RegisterScene("LunchTime", LunchTime.Build);
+        EngineHost.RegisterScene("Cabinet", Cabinet.Build);
 
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
