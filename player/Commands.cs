@@ -8,6 +8,7 @@ public static class Commands
     public static void Start(string persistentDataPath)
     {
         EngineHost.Reset();
+        GameManager.Instance.ResetAll();
         EngineHost.Configure(Path.Combine(RepoRoot(), "src", "Assets", "StreamingAssets"), persistentDataPath);
         Game.Register();
         EngineHost.LoadScene("HomePage");
