@@ -1947,6 +1947,7 @@ public class ScienceClassView : CommonViewManager
         bottleTrans.localPosition = Vector3.zero;
         bottleTrans.GetComponent<SpriteRenderer>().sortingOrder = 33;
         bottleTrans.gameObject.SetActive(true);
+        bottleTrans.GetComponent<BoxCollider2D>().enabled = true;
 
         UnlockByS2();
     }
