@@ -7,6 +7,7 @@ public static class Game
         EngineHost.RegisterScene("HomePage", HomePage.Build);
         EngineHost.RegisterScene("Comic", Comic.Build);
         EngineHost.RegisterScene("Map", Map.Build);
+        EngineHost.RegisterScene("ScienceClass", ScienceClass.Build);
 
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
