@@ -8,5 +8,6 @@ public static class Program
         Commands.Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SchoolDay"));
         string line;
         while ((line = Console.ReadLine()) != null && Commands.Run(line)) { }
+        UnityEngine.PlayerPrefs.Save();
     }
 }
