@@ -11,6 +11,7 @@ public static class Game
         EngineHost.RegisterScene("CleanClass", CleanClass.Build);
         EngineHost.RegisterScene("LunchTime", LunchTime.Build);
         EngineHost.RegisterScene("Cabinet", Cabinet.Build);
+        EngineHost.RegisterScene("ScienceClass", ScienceClass.Build);
 
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
