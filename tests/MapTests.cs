@@ -57,6 +57,15 @@ public class MapTests
     }
 
     [Fact]
+    public void HidingTheMenuMidwayKeepsItsButtonsShut()
+    {
+        Play.Start();
+        Play.ToMap();
+        Play.Do("click btnMenu", "wait 0.1", "click btnMenu", "wait 0.45", "click btnShop");
+        Assert.Null(Play.Seen("IapPopUp(Clone)"));
+    }
+
+    [Fact]
     public void HomeAsksFirstAndResetClearsProgress()
     {
         Play.Start(("DoneMap", 3), ("GetMap", 3));
