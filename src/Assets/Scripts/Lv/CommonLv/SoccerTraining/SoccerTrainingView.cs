@@ -981,7 +981,6 @@ public class SoccerTrainingView : CommonViewManager
             arrow.gameObject.SetActive(false);
             garbageTrigger = false;
             tweezersTrans.GetComponent<SpriteDrag>().enabled = false;
-            tweezersTrans.GetComponent<BoxCollider2D>().enabled = false;
             tweezersTrans.parent = saveTrans;
             tweezersTrans.DOKill();
             tweezersTrans.DOLocalMove(new Vector3(1.88f, -0.67f, 1), 1f).OnComplete(() =>
