@@ -12,6 +12,8 @@ public static class Game
         EngineHost.RegisterScene("LunchTime", LunchTime.Build);
         EngineHost.RegisterScene("Cabinet", Cabinet.Build);
         EngineHost.RegisterScene("ScienceClass", ScienceClass.Build);
+        EngineHost.RegisterScene("SoccerTraining", SoccerTraining.Build);
+        EngineHost.RegisterScene("EndComic", EndComic.Build);
 
         EngineHost.RegisterPrefab("Loading", LoadingPrefab.Build);
         EngineHost.RegisterPrefab("IapPopUp", IapPopUp.Build);
@@ -22,5 +24,6 @@ public static class Game
         EngineHost.RegisterPrefab("Alex", () => Kit.Character("Alex"));
         EngineHost.RegisterPrefab("amanda", () => Kit.Character("amanda"));
         EngineHost.RegisterPrefab("Smith", () => Kit.Character("Smith"));
+        EngineHost.RegisterPrefab("AlexLv6", AlexLv6.Build);
     }
 }
