@@ -28,7 +28,7 @@ public static class SoccerTraining
         view.cclothPs = Kit.Obj("clothPs", part2, 0.5f, 0.3f).AddComponent<ParticleSystem>();
         view.cPantsPs = Kit.Obj("pantsPs", part2, 0.5f, -1.5f).AddComponent<ParticleSystem>();
 
-        SpriteRenderer Clear(string name, float x, float y)
+        SpriteRenderer Faded(string name, float x, float y)
         {
             var sr = Kit.Sprite(name, part2, x, y, 1.2f, 1.2f);
             sr.color = new Color(1, 1, 1, 0);
@@ -39,12 +39,12 @@ public static class SoccerTraining
             return Kit.Touchable(name, part2, x, y, width, height).GetComponent<BoxCollider2D>();
         }
         view.hair1Sr = Kit.Sprite("hair1", part2, 0.2f, 3.8f, 3, 1.2f);
-        view.hair2Sr = Clear("hair2", 0.2f, 3.8f);
-        view.hair3Sr = Clear("hair3", 0.2f, 3.8f);
+        view.hair2Sr = Faded("hair2", 0.2f, 3.8f);
+        view.hair3Sr = Faded("hair3", 0.2f, 3.8f);
         view.combBc2d = Spot("combBc2d", 0.2f, 3.8f, 3, 1.2f);
-        view.hurt1Sr = Clear("heal1", -0.4f, -1.86f);
-        view.hurt2Sr = Clear("heal2", 0.3f, 2.9f);
-        view.hurt3Sr = Clear("heal3", 0.6f, 2);
+        view.hurt1Sr = Faded("heal1", -0.4f, -1.86f);
+        view.hurt2Sr = Faded("heal2", 0.3f, 2.9f);
+        view.hurt3Sr = Faded("heal3", 0.6f, 2);
         view.spiritbulbBc2d1 = Spot("hurt1", -0.4f, -1.86f, 1.2f, 1.2f);
         view.spiritbulbBc2d2 = Spot("hurt2", 0.3f, 2.9f, 1.2f, 1.2f);
         view.spiritbulbBc2d3 = Spot("hurt3", 0.6f, 2, 1.2f, 1.2f);
@@ -100,7 +100,6 @@ public static class SoccerTraining
         view.arrowP2_2 = Arrow("arrow2");
         view.arrowP2_3 = Arrow("arrow3");
         view.whiteBg = Kit.Sprite("whiteBg", view.transform, 0, 0, 13.66f, 10);
-        view.whiteBg.sortingOrder = 50;
         view.whiteBg.gameObject.SetActive(false);
         part2.gameObject.SetActive(false);
 
@@ -134,7 +133,7 @@ public static class SoccerTraining
         }
         ui.clothIcons = Icons("clothIcons", view.ChangeCloth);
         ui.pantsIcons = Icons("pantsIcons", view.ChangePants);
-        Kit.Button("btnRight", ui.secSelectTrans, 0, -330, ui.OnRightClick);
+        Kit.Button("RightBtn", ui.secSelectTrans, 0, -330, ui.OnRightClick);
 
         var controller = new GameObject("SoccerTrainingController").AddComponent<SoccerTrainingController>();
         controller.view = view;
