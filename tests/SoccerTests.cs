@@ -17,11 +17,6 @@ public class SoccerTests
         Play.Do("wait 1", "click showBtn", "wait 1", "click showBtn", "wait 1.5", "click btnYes", "wait 6.5");
     }
 
-    static void Shoot(float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.4f) Play.Do("tap alexBall", "wait 0.33");
-    }
-
     static void Score(int goals)
     {
         for (int i = 0; i < goals; i++) Play.Do("tap alexBall", "wait 0.93");
@@ -31,8 +26,8 @@ public class SoccerTests
     {
         OpenLevel(paid);
         StartGame();
-        Shoot(31);
-        Play.Do("click btnNo", "wait 6");
+        Score(20);
+        Play.Do("wait 12", "click btnNo", "wait 6");
     }
 
     static void Rub(string tool, string spot, int strokes)
@@ -87,9 +82,10 @@ public class SoccerTests
         Play.Do("tap alexBall", "wait 1");
         Assert.True(Play.Heard("sound: Tools/Blanket2"));
         Assert.Equal("1", Shown("scoreText"));
-        Shoot(30);
+        Score(21);
+        Play.Do("wait 10");
         Assert.Equal("0", Shown("timeText"));
-        Assert.True(int.Parse(Shown("scoreText")) >= 20);
+        Assert.Equal("22", Shown("scoreText"));
         Assert.Equal("Congratulations! You win! Wanna play again?", Shown("message"));
         Play.Do("click btnYes", "wait 1");
         Assert.Equal("0", Shown("scoreText"));
