@@ -153,22 +153,9 @@ public static class Cabinet
         ui.camObj = Kit.UI("camObj", canvas, 440, 320).gameObject;
         ui.mapObj = Kit.UI("mapObj", canvas, -440, 320).gameObject;
         Kit.Button("RightBtn", ui.secSelectTrans, 0, -300, ui.OnRightClick);
-        RectTransform Icons(string name, UnityAction<GameObject> onClick)
-        {
-            var bar = Kit.UI(name, canvas);
-            for (int i = 1; i <= 4; i++)
-            {
-                var icon = Kit.UI("item_" + i, bar, 0, 250 - i * 100).gameObject;
-                icon.AddComponent<Image>();
-                var button = icon.AddComponent<ToolIconButton>();
-                button.isLock = i > 2;
-                button.onClick.AddListener(onClick);
-            }
-            return Hidden(bar);
-        }
-        ui.stickerIcons = Icons("stickerIcons", view.OnStickerClick);
-        ui.clothIcons = Icons("clothIcons", view.ChangeCloth);
-        ui.pantsIcons = Icons("pantsIcons", view.ChangePants);
+        ui.stickerIcons = Kit.Icons("stickerIcons", canvas, 4, 2, view.OnStickerClick);
+        ui.clothIcons = Kit.Icons("clothIcons", canvas, 4, 2, view.ChangeCloth);
+        ui.pantsIcons = Kit.Icons("pantsIcons", canvas, 4, 2, view.ChangePants);
         ui.showBtn = Hidden(Kit.Button("showBtn", canvas, 0, 0, ui.NoSeeShow)).gameObject;
 
         var controller = new GameObject("CabinetController").AddComponent<CabinetController>();

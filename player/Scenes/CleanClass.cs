@@ -98,24 +98,10 @@ public static class CleanClass
         var canvas = Kit.Canvas();
         var ui = Kit.LevelUI<CleanClassUi>(canvas);
         Kit.Button("btnRight", ui.secSelectTrans, 0, 300, ui.OnRightClick);
-        RectTransform Icons(string name, UnityAction<GameObject> onClick)
-        {
-            var bar = Kit.UI(name, canvas, 2000, 2000);
-            for (int i = 1; i <= 6; i++)
-            {
-                var icon = Kit.UI("item_" + i, bar, 0, 250 - i * 90).gameObject;
-                icon.AddComponent<Image>();
-                var button = icon.AddComponent<ToolIconButton>();
-                button.isLock = i > 4;
-                button.onClick.AddListener(onClick);
-            }
-            bar.gameObject.SetActive(false);
-            return bar;
-        }
-        ui.blackBoardIcons = Icons("blackBoardIcons", view.OnChangeBlackBoardClick);
-        ui.flagIcons = Icons("flagIcons", view.OnChangeFlagClick);
-        ui.chairIcons = Icons("chairIcons", view.OnChangeChairClick);
-        ui.deskIcons = Icons("deskIcons", view.OnChangeDeskClick);
+        ui.blackBoardIcons = Kit.Icons("blackBoardIcons", canvas, 6, 4, view.OnChangeBlackBoardClick);
+        ui.flagIcons = Kit.Icons("flagIcons", canvas, 6, 4, view.OnChangeFlagClick);
+        ui.chairIcons = Kit.Icons("chairIcons", canvas, 6, 4, view.OnChangeChairClick);
+        ui.deskIcons = Kit.Icons("deskIcons", canvas, 6, 4, view.OnChangeDeskClick);
         ui.showBtn = Kit.Button("showBtn", canvas, 0, 0, ui.NoSeeShow).gameObject;
         ui.showBtn.SetActive(false);
 

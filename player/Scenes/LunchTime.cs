@@ -187,24 +187,10 @@ public static class LunchTime
         ui.showBtn.SetActive(false);
         ui.buttonFinish.enabled = false;
         Kit.Button("btnRight", ui.secSelectTrans, 0, -300, ui.OnRightClick);
-        RectTransform Bar(string name, int count, UnityAction<GameObject> onClick)
-        {
-            var bar = Kit.UI(name, canvas, 2000, 2000);
-            for (int i = 1; i <= count; i++)
-            {
-                var icon = Kit.UI("item_" + i, bar, 0, 300 - 100 * i).gameObject;
-                icon.AddComponent<Image>();
-                var button = icon.AddComponent<ToolIconButton>();
-                button.isLock = i > 3;
-                button.onClick.AddListener(onClick);
-            }
-            bar.gameObject.SetActive(false);
-            return bar;
-        }
-        ui.tableIcons = Bar("tableIcons", 6, view.OnChangeTableClick);
-        ui.plateIcons = Bar("plateIcons", 6, view.OnChangePlateClick);
-        ui.fruitIcons = Bar("fruitIcons", 6, view.OnChangeFruitClick);
-        ui.cupCakeIcons = Bar("cupCakeIcons", 8, view.OnChangeCupCakeClick);
+        ui.tableIcons = Kit.Icons("tableIcons", canvas, 6, 3, view.OnChangeTableClick);
+        ui.plateIcons = Kit.Icons("plateIcons", canvas, 6, 3, view.OnChangePlateClick);
+        ui.fruitIcons = Kit.Icons("fruitIcons", canvas, 6, 3, view.OnChangeFruitClick);
+        ui.cupCakeIcons = Kit.Icons("cupCakeIcons", canvas, 8, 3, view.OnChangeCupCakeClick);
 
         var controller = new GameObject("LunchTimeController").AddComponent<LunchTimeController>();
         controller.view = view;

@@ -117,22 +117,8 @@ public static class SoccerTraining
         ui.play.gameObject.SetActive(false);
         ui.showBtn = Kit.Button("showBtn", canvas, 0, 0, ui.NoSeeShow).gameObject;
         ui.showBtn.SetActive(false);
-        RectTransform Icons(string name, UnityAction<GameObject> onClick)
-        {
-            var bar = Kit.UI(name, canvas);
-            for (int i = 1; i <= 4; i++)
-            {
-                var icon = Kit.UI("item_" + i, bar, 0, 300 - i * 120).gameObject;
-                icon.AddComponent<Image>();
-                var button = icon.AddComponent<ToolIconButton>();
-                button.isLock = i > 2;
-                button.onClick.AddListener(onClick);
-            }
-            bar.gameObject.SetActive(false);
-            return bar;
-        }
-        ui.clothIcons = Icons("clothIcons", view.ChangeCloth);
-        ui.pantsIcons = Icons("pantsIcons", view.ChangePants);
+        ui.clothIcons = Kit.Icons("clothIcons", canvas, 4, 2, view.ChangeCloth);
+        ui.pantsIcons = Kit.Icons("pantsIcons", canvas, 4, 2, view.ChangePants);
         Kit.Button("RightBtn", ui.secSelectTrans, 0, -330, ui.OnRightClick);
 
         var controller = new GameObject("SoccerTrainingController").AddComponent<SoccerTrainingController>();
