@@ -7,12 +7,7 @@ public class SpriteDrag : MonoBehaviour
     public enum DragBackEffect
     {
         None,
-        Immediately,
-        TweenPosition,
-        TweenScale,
-        ScaleDestroy,
-        FadeOutDestroy,
-        Destroy
+        TweenPosition
     }
 
     public event Action<SpriteDrag> OnBeginDragAction;
@@ -116,41 +111,13 @@ public class SpriteDrag : MonoBehaviour
     void DragBack()
     {
         transform.DOKill();
-        switch (backEffect)
+        if (backEffect != DragBackEffect.TweenPosition)
         {
-            case DragBackEffect.Immediately:
-                transform.localPosition = m_homePos;
-                transform.localScale = m_homeScale;
-                BackOver();
-                break;
-            case DragBackEffect.TweenPosition:
-                m_backEndTime = Time.time + BACK_TIME + 0.1f;
-                transform.DOScale(m_homeScale, BACK_TIME);
-                transform.DOLocalMove(m_homePos, BACK_TIME).OnComplete(BackOver);
-                break;
-            case DragBackEffect.TweenScale:
-                m_backEndTime = Time.time + BACK_TIME + 0.1f;
-                transform.localPosition = m_homePos;
-                transform.localScale = Vector3.zero;
-                transform.DOScale(m_homeScale, BACK_TIME).OnComplete(BackOver);
-                break;
-            case DragBackEffect.ScaleDestroy:
-                transform.DOScale(Vector3.zero, BACK_TIME).OnComplete(() => Destroy(gameObject));
-                break;
-            case DragBackEffect.FadeOutDestroy:
-                SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                if (sr == null)
-                {
-                    Destroy(gameObject);
-                    break;
-                }
-                sr.DOKill();
-                sr.DOFade(0, BACK_TIME).OnComplete(() => Destroy(gameObject));
-                break;
-            case DragBackEffect.Destroy:
-                Destroy(gameObject);
-                break;
+            return;
         }
+        m_backEndTime = Time.time + BACK_TIME + 0.1f;
+        transform.DOScale(m_homeScale, BACK_TIME);
+        transform.DOLocalMove(m_homePos, BACK_TIME).OnComplete(BackOver);
     }
 
     void BackOver()
