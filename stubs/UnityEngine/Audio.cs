@@ -21,7 +21,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         public bool isPlaying =>
             m_playing && clip != null && (loop || Time.time - m_startTime < clip.length);
@@ -33,7 +32,7 @@ namespace UnityEngine
                 return;
             m_playing = true;
             m_startTime = Time.time;
-            if (AudioListener.volume > 0f && volume > 0f && !mute)
+            if (AudioListener.volume > 0f && volume > 0f)
                 EngineHost.Print("sound: " + clip.name);
         }
 

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 
-        public int GetInstanceID() { return m_id; }
-
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -289,12 +287,6 @@ namespace UnityEngine
             coroutines.Remove(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.ToArray())
-                if (co.Runs(routine)) StopCoroutine(co);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in coroutines) co.done = true;
@@ -324,8 +316,6 @@ namespace UnityEngine
             m_owner = owner;
             m_stack.Push(routine);
         }
-
-        internal bool Runs(IEnumerator routine) { return m_stack.Contains(routine); }
 
         internal bool Ready
         {

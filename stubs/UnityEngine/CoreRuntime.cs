@@ -42,7 +42,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static int touchCount { get { return current.Length; } }
         public static Touch[] touches { get { return (Touch[])current.Clone(); } }
-        public static Touch GetTouch(int index) { return current[index]; }
     }
 
     public static class Screen
@@ -166,12 +165,6 @@ namespace UnityEngine
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask)
         {
             return Colliders(layerMask).FindAll(c => c.OverlapPoint(point)).ToArray();
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            var all = OverlapPointAll(point);
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
         private List<UnityAction> m_listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
 
         public void Invoke()
         {
@@ -26,8 +24,6 @@ namespace UnityEngine.Events
         private List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {
@@ -56,13 +52,7 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class PointerEventData
-    {
-        public PointerEventData() { }
-        public PointerEventData(Vector2 position) { this.position = position; }
-
-        public Vector2 position { get; set; }
-    }
+    public class PointerEventData { }
 }
 
 namespace UnityEngine.UI

@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url ?? "";
             if (path.StartsWith(FileScheme, StringComparison.OrdinalIgnoreCase))
                 path = path.Substring(FileScheme.Length);
@@ -25,12 +24,10 @@ namespace UnityEngine
                 error = "Couldn't open file " + path;
         }
 
-        public string url { get; }
         public bool isDone => true;
         public string error { get; }
-        public byte[] bytes { get; private set; }
+        byte[] bytes;
 
-        public Texture2D texture => MakeTexture();
         public Texture2D textureNonReadable => MakeTexture();
 
         private Texture2D MakeTexture()
