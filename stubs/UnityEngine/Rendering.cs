@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+    public enum SpriteMeshType { FullRect = 0 }
 
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
@@ -40,11 +40,8 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
         public bool packed => false;
-
-        internal Vector2 worldSize => new Vector2(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
         {
@@ -52,13 +49,9 @@ namespace UnityEngine
             {
                 texture = texture,
                 rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
                 pixelsPerUnit = pixelsPerUnit,
             };
         }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight);
     }
 
     public class Material : Object
@@ -69,7 +62,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
     }
 
     public class Animator : Behaviour
@@ -89,11 +81,5 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public readonly float height;
-
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
+    public class SpaceAttribute : Attribute { }
 }
