@@ -49,7 +49,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Values[key] = value; }
 
-
         public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void Save()
