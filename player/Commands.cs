@@ -37,13 +37,17 @@ public static class Commands
                 break;
             case "drag":
                 if (words.Length == 4)
-                    With(words, 4, go => EngineHost.Drag(go, new Vector3(Number(words[2]), Number(words[3]), 0)));
+                    With(words, 4, go =>
+                    {
+                        var to = new Vector3(Number(words[2]), Number(words[3]), 0);
+                        if (OnScreen(words[2] + " " + words[3], Camera.main.WorldToScreenPoint(to))) EngineHost.Drag(go, to);
+                    });
                 else
                     With(words, 3, go =>
                     {
                         var target = EngineHost.Find(words[2], Touchable);
                         if (target == null) EngineHost.Print("not found: " + words[2]);
-                        else EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(EngineHost.ScreenPointOf(target)));
+                        else if (OnScreen(words[2], EngineHost.ScreenPointOf(target))) EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(EngineHost.ScreenPointOf(target)));
                     });
                 break;
             case "hold":
@@ -77,6 +81,13 @@ public static class Commands
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+    static bool OnScreen(string name, Vector3 at)
+    {
+        if (at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height) return true;
+        EngineHost.Print("off the screen: " + name);
+        return false;
+    }
+
     static bool Touchable(GameObject go) { return go.GetComponent<Collider2D>() != null; }
 
     static bool Pressable(GameObject go)
@@ -89,6 +100,6 @@ public static class Commands
         if (words.Length != count) { EngineHost.Print("usage: " + words[0] + (count == 2 ? " NAME" : words[0] == "hold" ? " NAME SECONDS" : " NAME TARGET | NAME X Y")); return; }
         var go = EngineHost.Find(words[1], prefer ?? Touchable);
         if (go == null) EngineHost.Print("not found: " + words[1]);
-        else act(go);
+        else if (prefer != null || OnScreen(words[1], EngineHost.ScreenPointOf(go))) act(go);
     }
 }

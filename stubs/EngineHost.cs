@@ -384,6 +384,9 @@ namespace UnityEngine
         public static void Click(GameObject go)
         {
             var data = new PointerEventData();
+            Vector3 scale = go.transform.lossyScale;
+            Vector2 size = go.transform is RectTransform rt ? rt.sizeDelta : Vector2.one;
+            if (size.x * scale.x == 0 || size.y * scale.y == 0) { Step(); return; }
             foreach (var c in go.GetComponents<Behaviour>())
             {
                 if (!c.isActiveAndEnabled) continue;

@@ -5,7 +5,7 @@ public class CabinetTests
 {
     static readonly string[][] Stages =
     {
-        new[] { "wait 6", "tap btnSpr", "wait 3", "click SkipBtn", "wait 4", "tap lv1", "wait 3.5" },
+        new[] { "wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4", "tap lv1", "wait 3.5" },
         new[] { "click showBtn", "wait 1.5", "click showBtn", "wait 1", "click showBtn", "wait 1", "click showBtn", "wait 1", "click showBtn",
             "wait 1.5", "tap cabinetBc2d", "wait 2.5" },
         new[] { "drag dustbin dustbinCollider", "wait 1.5", "drag garbage1 garbageCollider", "wait 3", "drag garbage2 garbageCollider", "wait 3",

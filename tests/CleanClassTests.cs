@@ -10,7 +10,7 @@ public class CleanClassTests
     {
         Play.Start(("DoneMap", 1));
         if (paid) Store.MarkBought(Store.Levels);
-        Play.Do("wait 6", "tap btnSpr", "wait 7", "click SkipBtn", "wait 4", "tap lv2", "wait 5");
+        Play.Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4", "tap lv2", "wait 5");
     }
 
     static void ClearFloor()
@@ -123,6 +123,18 @@ public class CleanClassTests
         Play.Do("tap Chair2Spr", "wait 0.5");
         Assert.Equal(90, Play.Seen("Chair2Spr").transform.localEulerAngles.z);
         Assert.False(Play.Seen("Chair2Spr").transform.Find("psps").GetComponent<ParticleSystem>().isPlaying);
+    }
+
+    [Fact]
+    public void ToolsOfTheBarOutOfViewCannotBePressed()
+    {
+        OpenLevel(paid: true);
+        Play.Do("click showBtn", "wait 2");
+        foreach (var tool in new[] { "BlackBoardSpr", "FlagSpr", "DeskSpr", "ChairSpr" })
+            Play.Do("tap " + tool, "wait 2", "click btnRight", "wait 2");
+        Play.Do("click buttonFinish", "wait 1");
+        Assert.True(Play.Heard("off the screen: BlackBoardSpr"));
+        Assert.Equal(1, PlayerPrefs.GetInt("DoneMap"));
     }
 
     [Fact]

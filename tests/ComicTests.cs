@@ -26,7 +26,9 @@ public class ComicTests
     public void SkipGoesToMapAndCancelsTheRestOfTheStory()
     {
         ToComic();
-        Play.Do("wait 6", "click SkipBtn", "wait 2");
+        Play.Do("wait 3", "click SkipBtn", "wait 2");
+        Assert.Equal("Comic", EngineHost.CurrentScene);
+        Play.Do("wait 1.5", "click SkipBtn", "wait 2");
         Assert.Equal("Map", EngineHost.CurrentScene);
         Play.Do("wait 15");
         Assert.False(Play.Heard("sound: VO/Comic 1/comic 1-3"));

@@ -24,7 +24,7 @@ public static class Play
 
     public static void ToMap()
     {
-        Do("wait 6", "tap btnSpr", "wait 8", "click SkipBtn", "wait 4");
+        Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4");
     }
 
     public static bool Heard(string line) { return EngineHost.Printed.Contains(line); }

@@ -7,7 +7,7 @@ public class ScienceClassTests
     {
         Play.Start(("DoneMap", 4));
         if (paid) Store.MarkBought(Store.Levels);
-        Play.Do("wait 6", "tap btnSpr", "wait 4", "click SkipBtn", "wait 4", "tap lv5", "wait 9");
+        Play.Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4", "tap lv5", "wait 9");
     }
 
     static void SkipDialogue() { Play.Do("click showBtn", "wait 1", "click showBtn", "wait 1", "click showBtn", "wait 2"); }
@@ -97,6 +97,8 @@ public class ScienceClassTests
     {
         Open();
         SkipDialogue();
+        Play.Do("tap CloseBtn", "wait 1");
+        Assert.False(Play.Seen("BottleSpr").GetComponent<SpriteDrag>().enabled);
         Play.Do("drag BottleSpr BottleCollider", "wait 1", "drag MatchSpr matchCollider", "wait 1", "click buttonFinish", "wait 1");
         Assert.False(Play.Heard("sound: VO/Tools/lv5/bottle"));
         Assert.Null(Play.Seen("fire"));

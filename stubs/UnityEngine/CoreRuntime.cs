@@ -127,7 +127,7 @@ namespace UnityEngine
         public bool OverlapPoint(Vector2 point)
         {
             Bounds(out Vector2 min, out Vector2 max);
-            return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
+            return max.x > min.x && max.y > min.y && point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
         }
     }
 
@@ -173,7 +173,7 @@ namespace UnityEngine
             foreach (var col in Colliders(-1))
             {
                 col.Bounds(out Vector2 min, out Vector2 max);
-                if (Enters(origin, direction, min, max)) hits.Add(new RaycastHit2D { collider = col, point = origin });
+                if (max.x > min.x && max.y > min.y && Enters(origin, direction, min, max)) hits.Add(new RaycastHit2D { collider = col, point = origin });
             }
             return hits.ToArray();
         }
