@@ -79,7 +79,7 @@ public class ScienceClassTests
     }
 
     [Fact]
-    public void LockedSoapStaysPutAndOpensTheShopWhileUnpaid()
+    public void LockedSoapStaysPutAndOpensTheShopThatClosesAgain()
     {
         Open();
         SkipDialogue();
@@ -90,6 +90,11 @@ public class ScienceClassTests
         Assert.Equal("Canvas", Play.Seen("IapPopUp(Clone)").transform.parent.name);
         Assert.Null(Play.Seen("bubble"));
         Assert.Equal(-4, soap.transform.position.y, 2);
+
+        Play.Do("click btnClose", "wait 1");
+        Assert.Null(Play.Seen("IapPopUp(Clone)"));
+        Stroke("TowerSpr", "1.4 1.4", 7);
+        Assert.True(Ticked("TowerTool"));
     }
 
     [Fact]
