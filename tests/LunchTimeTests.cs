@@ -45,7 +45,7 @@ public class LunchTimeTests
             "drag machine7SPr huBc2d", "wait 8.5");
         Assert.True(Play.Heard("sound: Tools/Mixer"));
 
-        Pick("fruit", "fruitCollider", "item_2");
+        Pick("FruitSpr", "fruitCollider", "item_2");
         Pick("plate", "plateCollider", "item_3");
         Assert.Equal("Lv4/Plate/plate_03.png", Picture("plateSpr"));
         Assert.False(Play.Seen("buttonFinish").GetComponent<Button>().enabled);
@@ -83,7 +83,7 @@ public class LunchTimeTests
         Assert.True(Play.Seen("IapPopUp(Clone)"));
         Assert.Equal("sjuicer4", banana.transform.parent.name);
 
-        Play.Do("tap CloseBtn", "wait 2", "drag fruit fruitCollider", "wait 3", "click item_5", "wait 1");
+        Play.Do("tap CloseBtn", "wait 2", "drag FruitSpr fruitCollider", "wait 3", "click item_5", "wait 1");
         Assert.Equal(Color.gray, Play.Seen("item_5").GetComponent<Image>().color);
         Assert.Equal("Lv4/BigFruit/fruit2_01.png", Picture("fruit1_1"));
         var canvas = Play.Seen("Canvas").transform;
@@ -96,7 +96,7 @@ public class LunchTimeTests
     {
         Enter();
         Store.MarkBought(Store.Contents);
-        Play.Do("drag fruit fruitCollider", "wait 3", "click item_5", "wait 1");
+        Play.Do("drag FruitSpr fruitCollider", "wait 3", "click item_5", "wait 1");
         Assert.Equal("Lv4/BigFruit/fruit2_05.png", Picture("fruit1_5"));
         Play.Do("click btnRight", "wait 2", "drag juicer juicerCollider", "wait 3", "tap machine6SPr", "wait 3", "drag bananaUse machineBc2d", "wait 1");
         Assert.False(Play.Seen("IapPopUp(Clone)"));

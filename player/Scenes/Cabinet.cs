@@ -69,7 +69,7 @@ public static class Cabinet
         view.toolsTrans = Kit.Obj("tools", view.transform, -1, -5).transform;
         Transform Slot(string name, float y)
         {
-            var slot = Kit.Obj(name, view.toolsTrans, -4.6f, y).transform;
+            var slot = Kit.Obj(name, view.toolsTrans, -6.6f, y).transform;
             Hidden(Kit.Sprite("RightSpr", slot, 0.4f, 0.4f, 0.3f, 0.3f));
             return slot;
         }

@@ -83,7 +83,7 @@ public static class LunchTime
         view.juicerTrans = Tool("JuicerTool", "juicer", -0.7f, 0.3f);
         Kit.Sprite("juicer1", view.juicerTrans);
         Kit.Sprite("juicer2", view.juicerTrans);
-        view.fruitTrans = Tool("FruitTool", "fruit", 0.7f, 1);
+        view.fruitTrans = Tool("FruitTool", "FruitSpr", 0.7f, 1);
         view.plateTrans = Tool("PlateTool", "plate", 2.1f, 1);
         Kit.Sprite("plate1", view.plateTrans);
         view.tableTrans = Tool("TabelTool", "tablecloth", 3.5f, 1);
