@@ -46,8 +46,9 @@ public static class Commands
                     With(words, 3, go =>
                     {
                         var target = EngineHost.Find(words[2], Touchable);
-                        if (target == null) EngineHost.Print("not found: " + words[2]);
-                        else if (OnScreen(words[2], EngineHost.ScreenPointOf(target))) EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(EngineHost.ScreenPointOf(target)));
+                        if (target == null) { EngineHost.Print("not found: " + words[2]); return; }
+                        Vector3 at = EngineHost.ScreenPointOf(target);
+                        if (OnScreen(words[2], at)) EngineHost.Drag(go, Camera.main.ScreenToWorldPoint(at));
                     });
                 break;
             case "hold":

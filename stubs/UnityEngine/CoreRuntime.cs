@@ -127,7 +127,13 @@ namespace UnityEngine
         public bool OverlapPoint(Vector2 point)
         {
             Bounds(out Vector2 min, out Vector2 max);
-            return max.x > min.x && max.y > min.y && point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
+            return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
+        }
+
+        internal bool HasSize()
+        {
+            Bounds(out Vector2 min, out Vector2 max);
+            return max.x > min.x && max.y > min.y;
         }
     }
 
@@ -154,7 +160,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
                 foreach (var c in go.components)
-                    if (c is Collider2D col && col.enabled && !col.destroyed) list.Add(col);
+                    if (c is Collider2D col && col.enabled && !col.destroyed && col.HasSize()) list.Add(col);
             }
             list.Reverse();
             return list;
@@ -173,7 +179,7 @@ namespace UnityEngine
             foreach (var col in Colliders(-1))
             {
                 col.Bounds(out Vector2 min, out Vector2 max);
-                if (max.x > min.x && max.y > min.y && Enters(origin, direction, min, max)) hits.Add(new RaycastHit2D { collider = col, point = origin });
+                if (Enters(origin, direction, min, max)) hits.Add(new RaycastHit2D { collider = col, point = origin });
             }
             return hits.ToArray();
         }
