@@ -9,7 +9,8 @@ public class ClassTimeTests
     static void Reach()
     {
         Play.Start(("DoneMap", 2));
-        Play.Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4", "tap lv3", "wait 4");
+        Play.ToMap();
+        Play.Do("tap lv3", "wait 4");
     }
 
     static void StartChat()

@@ -10,7 +10,8 @@ public class CleanClassTests
     {
         Play.Start(("DoneMap", 1));
         if (paid) Store.MarkBought(Store.Levels);
-        Play.Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4", "tap lv2", "wait 5");
+        Play.ToMap();
+        Play.Do("tap lv2", "wait 5");
     }
 
     static void ClearFloor()

@@ -7,7 +7,8 @@ public class LunchTimeTests
     static void Enter()
     {
         Play.Start(("DoneMap", 3));
-        Play.Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 5", "tap lv4", "wait 6",
+        Play.ToMap();
+        Play.Do("wait 1", "tap lv4", "wait 6",
             "click showBtn", "wait 1.5", "click showBtn", "wait 1", "click showBtn", "wait 1", "click showBtn", "wait 3.5");
     }
 

@@ -7,7 +7,8 @@ public class ScienceClassTests
     {
         Play.Start(("DoneMap", 4));
         if (paid) Store.MarkBought(Store.Levels);
-        Play.Do("wait 6", "tap btnSpr", "wait 9", "click SkipBtn", "wait 4", "tap lv5", "wait 9");
+        Play.ToMap();
+        Play.Do("tap lv5", "wait 9");
     }
 
     static void SkipDialogue() { Play.Do("click showBtn", "wait 1", "click showBtn", "wait 1", "click showBtn", "wait 2"); }
