@@ -30,7 +30,8 @@ public static class Commands
             case "quit":
                 return false;
             case "wait":
-                EngineHost.Wait(Number(words[1]));
+                if (words.Length != 2) EngineHost.Print("usage: wait SECONDS");
+                else if (Number(words[1], out float seconds)) EngineHost.Wait(seconds);
                 break;
             case "tap":
                 With(words, 2, go => EngineHost.Tap(go));
@@ -39,7 +40,8 @@ public static class Commands
                 if (words.Length == 4)
                     With(words, 4, go =>
                     {
-                        var to = new Vector3(Number(words[2]), Number(words[3]), 0);
+                        if (!Number(words[2], out float x) || !Number(words[3], out float y)) return;
+                        var to = new Vector3(x, y, 0);
                         if (OnScreen(words[2] + " " + words[3], Camera.main.WorldToScreenPoint(to))) EngineHost.Drag(go, to);
                     });
                 else
@@ -54,9 +56,10 @@ public static class Commands
             case "hold":
                 With(words, 3, go =>
                 {
+                    if (!Number(words[2], out float seconds)) return;
                     Vector3 at = EngineHost.ScreenPointOf(go);
                     EngineHost.Press(at);
-                    EngineHost.Wait(Number(words[2]));
+                    EngineHost.Wait(seconds);
                     EngineHost.Release(at);
                     EngineHost.Step();
                 });
@@ -80,7 +83,12 @@ public static class Commands
         return true;
     }
 
-    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+    static bool Number(string s, out float value)
+    {
+        if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) return true;
+        EngineHost.Print("not a number: " + s);
+        return false;
+    }
 
     static bool OnScreen(string name, Vector3 at)
     {

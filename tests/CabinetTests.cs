@@ -135,8 +135,9 @@ public class CabinetTests
     public void StickersStayOnlyOnTheScheduleAndPaidOnesOpenTheShop()
     {
         Reach(5);
-        Play.Do("tap ClothSpr", "wait 0.5");
+        Play.Do("tap ClothSpr", "tap ballCollider", "wait 0.5");
         Assert.NotNull(Play.Seen("ClothSpr"));
+        Assert.NotNull(Play.Seen("ballCollider"));
         Play.Do("drag MySticker -3 -3", "wait 0.5");
         Assert.Equal(0, Stickers());
         Play.Do("click item_3", "wait 0.5");

@@ -54,4 +54,16 @@ public class HomeTests
         Assert.False(Play.Seen("RateUsPopUp(Clone)"));
         Assert.Equal(1, PlayerPrefs.GetInt("rateUsOk"));
     }
+
+    [Fact]
+    public void AMissingOrWrongNumberIsReportedAndTheSessionGoesOn()
+    {
+        Play.Start();
+        Play.Do("wait", "wait x", "wait 6", "hold btnSpr x", "drag btnSpr 1 x");
+        Assert.True(Play.Heard("usage: wait SECONDS"));
+        Assert.Equal(3, EngineHost.Printed.FindAll(l => l == "not a number: x").Count);
+        Assert.False(UnityEngine.Input.GetMouseButton(0));
+        Play.Do("tap btnSpr", "wait 3");
+        Assert.Equal("Comic", EngineHost.CurrentScene);
+    }
 }

@@ -117,6 +117,19 @@ public class LunchTimeTests
     }
 
     [Fact]
+    public void AJuicerClosedWhileItRunsStopsAndRunsAgain()
+    {
+        Enter();
+        string[] juice = { "drag juicer juicerCollider", "wait 3", "tap machine6SPr", "wait 3", "drag appleUse machineBc2d", "wait 2.5",
+            "drag machineDrag machineBc2d", "wait 2.5", "tap trunOnOff", "wait 1.5" };
+        Play.Do(juice);
+        Play.Do("tap CloseBtn", "wait 2");
+        Assert.Empty(EngineHost.Errors);
+        Play.Do(juice);
+        Assert.Equal(2, EngineHost.Printed.FindAll(l => l == "sound: Tools/Mixer").Count);
+    }
+
+    [Fact]
     public void AClosedBurgerGameStartsAgainFromTheBottomBun()
     {
         Enter();

@@ -135,6 +135,8 @@ public class SoccerTests
         Assert.True(int.Parse(Shown("timeText")) < int.Parse(left));
         Score(2);
         Assert.Equal("5", Shown("scoreText"));
+        Play.Do("pause", "click play", "wait 1.5", "pause", "wait 6", "click play", "wait 8");
+        Assert.InRange(Play.Seen("balls").transform.childCount, 1, 4);
     }
 
     [Fact]

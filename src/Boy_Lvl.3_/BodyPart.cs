@@ -171,6 +171,7 @@ public class BodyPart:MonoBehaviour
 				if(sr!=null&&sr.sprite!=null)
 				{
 					DestroyImmediate(sr.sprite, false);
+					sr.sprite=null;
 				}
 				
 			}else

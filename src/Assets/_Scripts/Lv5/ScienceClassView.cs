@@ -1778,7 +1778,7 @@ public class ScienceClassView : CommonViewManager
     {
         alexAnimator.Play("alex_breath_standup");
         AudioManager.Instance.StopSoundEffect("VO/Story/Alex/lv5/4 - I’ll take it as a compliment");
-        alexT3.gameObject.SetActive(false);
+        alexT4.gameObject.SetActive(false);
         alexDialogTrans.localScale = Vector3.zero;
 
         showBtn.gameObject.SetActive(false);

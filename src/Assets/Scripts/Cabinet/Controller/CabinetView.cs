@@ -795,13 +795,14 @@ public class CabinetView : CommonViewManager
                 GameObject fgo = new GameObject();
                 fgo.name = "item_1";
                 OnStickerClick(fgo);
+                Destroy(fgo);
                 CabinetController.Instance.ui.OnSelectSticker();
             });
         }
     }
     void DealStickerDestory()
     {
-        if (m_Selected != null && m_isCanSticker)
+        if (m_Selected != null && m_isCanSticker && m_Selected.name.Equals("MySticker"))
         {
             Vector3 dir = m_Selected.transform.position - scheduleBc2d.transform.position;
             RaycastHit2D[] points = Physics2D.RaycastAll(m_Selected.transform.position, dir);
@@ -842,6 +843,7 @@ public class CabinetView : CommonViewManager
                 GameObject fgo = new GameObject();
                 fgo.name = "item_1";
                 ChangeCloth(fgo);
+                Destroy(fgo);
                 CabinetController.Instance.ui.OnSelectCloth();
             });
         }
@@ -867,6 +869,7 @@ public class CabinetView : CommonViewManager
                 GameObject fgo = new GameObject();
                 fgo.name = "item_1";
                 ChangePants(fgo);
+                Destroy(fgo);
                 CabinetController.Instance.ui.OnSelectPants();
             });
         }
@@ -1084,7 +1087,7 @@ public class CabinetView : CommonViewManager
         bookTrans.localPosition = Vector3.zero;
         bookTrans.localScale = Vector3.one * 0.5f;
         SpriteRenderer sr = bookTrans.GetComponent<SpriteRenderer>();
-        sr.sortingOrder -= 3;
+        sr.sortingOrder = 33;
         bookTrans.gameObject.SetActive(true);
         bookTrans.GetComponent<SpriteDrag>().enabled = true;
         bookTrans.GetComponent<BoxCollider2D>().enabled = true;

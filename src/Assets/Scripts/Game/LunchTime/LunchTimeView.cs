@@ -778,6 +778,7 @@ public class LunchTimeView : CommonViewManager
                 var temp = new GameObject();
                 temp.name = "item_1";
                 OnChangeFruitClick(temp);
+                Destroy(temp);
                 fruitTrans.gameObject.SetActive(false);
                 fruitSpr.gameObject.SetActive(true);
                 toolsTrans.DOKill();
@@ -840,6 +841,7 @@ public class LunchTimeView : CommonViewManager
                 var temp = new GameObject();
                 temp.name = "item_1";
                 OnChangePlateClick(temp);
+                Destroy(temp);
                 plateTrans.gameObject.SetActive(false);
                 plateSPr.gameObject.SetActive(true);
                 toolsTrans.DOKill();
@@ -867,6 +869,7 @@ public class LunchTimeView : CommonViewManager
                 var temp = new GameObject();
                 temp.name = "item_1";
                 OnChangeTableClick(temp);
+                Destroy(temp);
                 tableTrans.gameObject.SetActive(false);
                 tableSpr.gameObject.SetActive(true);
                 toolsTrans.DOKill();
@@ -1315,6 +1318,7 @@ public class LunchTimeView : CommonViewManager
                 cakeObj.transform.Find("temp").gameObject.SetActive(false);
                 cakeSpr.gameObject.SetActive(true);
                 OnChangeCupCakeClick(temp);
+                Destroy(temp);
                 toolsTrans.DOKill();
                 toolsTrans.DOLocalMove(new Vector3(-1, -5, 0), 0.75f);
                 AfterTime(1.5f, () =>
@@ -1624,7 +1628,7 @@ public class LunchTimeView : CommonViewManager
                 var sd = temp.GetComponent<SpriteRenderer>();
                 if (sd != null)
                 {
-                    sd.sortingOrder = 38;
+                    sd.sortingOrder = 35;
                 }
                 for (int j = 0, max = temp.childCount; j < max; j++)
                 {
@@ -1931,6 +1935,14 @@ public class LunchTimeView : CommonViewManager
 
     void JuicerNotComplete()
     {
+        m_BeginJuicer = false;
+        m_OverJuicer = false;
+        m_OverCup = false;
+        if (!string.IsNullOrEmpty(m_audioID))
+        {
+            AudioManager.Instance.StopMusicByGUID(m_audioID);
+            m_audioID = string.Empty;
+        }
         juicerGameObj.SetActive(false);
         if (juicerGameCloneTrans != null)
         {

@@ -8,7 +8,7 @@ public class SoccerTrainingView : CommonViewManager
     public SpriteRenderer lv6Part1Sr,lv6Part2Sr;
     //part1变量声明
     public Transform ballCloneTrans;
-    bool m_ballBeginRotate;
+    bool m_ballBeginRotate, m_kickWaiting;
     List<Transform> ballTransList;
     Vector3 m_beginPos, m_flyPos, m_endPos, m_outPos;
     public Transform ballSaveTrans;
@@ -80,7 +80,7 @@ public class SoccerTrainingView : CommonViewManager
             var t = ballTransList[i];
             if (t == null)
             {
-                ballTransList.Remove(t);
+                ballTransList.RemoveAt(i--);
                 continue;
             }
             t.Rotate(new Vector3(0, 0, -1) * m_speed);
@@ -145,8 +145,10 @@ public class SoccerTrainingView : CommonViewManager
             });
         });
         //一定时间后调用该方法继续踢球
+        m_kickWaiting = true;
         AfterTime(1f, () =>
         {
+            m_kickWaiting = false;
             if (m_pause)
             {
                 AlexAndBallAnimator();
@@ -194,7 +196,7 @@ public class SoccerTrainingView : CommonViewManager
     {
         m_ballBeginRotate = true;
         m_pause = true;
-        if (!m_gameOver)
+        if (!m_gameOver && !m_kickWaiting)
         {
             AlexAndBallAnimator();
         }
@@ -251,7 +253,7 @@ public class SoccerTrainingView : CommonViewManager
         netAnimator.Play("None");
         StopAllCoroutines();
         //摧毁物体
-        for (int i = 0; i < ballTransList.Count; i++)
+        for (int i = ballTransList.Count - 1; i >= 0; i--)
         {
             var t = ballTransList[i];
             if (t != null)
@@ -260,7 +262,7 @@ public class SoccerTrainingView : CommonViewManager
                 Destroy(t.gameObject);
                 t = null;
             }
-            ballTransList.Remove(t);
+            ballTransList.RemoveAt(i);
         }
         //出弹窗，重试 or 下一步
         if (m_myScore < 20)
@@ -1119,6 +1121,7 @@ public class SoccerTrainingView : CommonViewManager
                 GameObject go = new GameObject();
                 go.name = "item_1";
                 ChangeCloth(go);
+                Destroy(go);
                 SoccerTrainingController.Instance.ui.OnSelectCloth();
             });
         }
@@ -1145,6 +1148,7 @@ public class SoccerTrainingView : CommonViewManager
                 GameObject go = new GameObject();
                 go.name = "item_1";
                 ChangePants(go);
+                Destroy(go);
                 SoccerTrainingController.Instance.ui.OnSelectPants();
             });
         }

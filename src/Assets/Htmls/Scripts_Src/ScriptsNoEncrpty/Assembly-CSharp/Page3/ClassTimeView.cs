@@ -360,6 +360,7 @@ public class ClassTimeView : CommonViewManager
 			hp3Trans.DOKill();
 			hp3Trans.localScale = Vector3.one;
 			m_hp = 3;
+			m_isOver = false;
 			m_isGamePause = true;
 			FingerScaleByOne(new Vector3(1.5f, -1.3f, 0f), true);
 			teacherAnimator.Play("teach_talk");
@@ -392,7 +393,7 @@ public class ClassTimeView : CommonViewManager
 		teacherAnimator.Play("teach_lookup_copy");
 		classAnimator.Play("classroom_breath");
 		ClassTimeController.Instance.ui.isPause = false;
-		m_isOver = false;
+		m_isOver = true;
 	}
 
 	private void BeRInfoGame()
@@ -433,7 +434,7 @@ public class ClassTimeView : CommonViewManager
 				}
 				teacherAnimator.Play("teach_talk");
 				classAnimator.Play("classroom_breath");
-				m_fingerDown = true;
+				m_fingerDown = m_isTalking;
 			});
 		}
 		else
