@@ -62,9 +62,9 @@ public class LunchTimeUi : CommonUIManager
             if (LunchTimeController.Instance.view.IsAllOver())
             {
                 PlayerPrefs.SetInt("GetMap", 4);
-                int von = PlayerPrefs.GetInt("DoneMap", 0);
+                int doneMap = PlayerPrefs.GetInt("DoneMap", 0);
 
-                if(4 >= von)
+                if(4 >= doneMap)
                 {
                     PlayerPrefs.SetInt("DoneMap", 4);
                 }
@@ -73,8 +73,8 @@ public class LunchTimeUi : CommonUIManager
                 PlayerPrefs.SetInt("rateUs", rateUs + 1);
                 HideFinishBtn();
 
-                Loading l = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
-                l.nextScene = "Map";
+                Loading loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "Map";
             }
             else
             {

@@ -169,7 +169,7 @@ public class LunchTimeView : CommonViewManager
 
     public SpriteRenderer drinkSr;
     private Color m_color = new Color(1, 1, 1);
-    private int m_lunchPlayAni = 0;
+    private int m_fruitPlayAni = 0;
     private int m_tablePlayAni = 0;
     private int m_platePlayAni = 0;
     private int m_cakePlayAni = 0;
@@ -236,35 +236,35 @@ public class LunchTimeView : CommonViewManager
 
     void ToolsColliderLister()
     {
-        Transform tt = null;
+        Transform selectedTool = null;
         ToolAddLister(cakeTrans, (t) =>
             {
-                ToolDoLister(t, cakeBc2d.transform, "cakeCollider", ref m_cakeTrigger, ref tt);
+                ToolDoLister(t, cakeBc2d.transform, "cakeCollider", ref m_cakeTrigger, ref selectedTool);
             });
 
         ToolAddLister(burgerTrans, (t) =>
         {
-            ToolDoLister(t, burgerBc2d.transform, "burgerCollider", ref m_burgerTrigger, ref tt);
+            ToolDoLister(t, burgerBc2d.transform, "burgerCollider", ref m_burgerTrigger, ref selectedTool);
         });
 
         ToolAddLister(fruitTrans, (t) =>
         {
-            ToolDoLister(t, fruitBc2d.transform, "fruitCollider", ref m_fruitTrigger, ref tt);
+            ToolDoLister(t, fruitBc2d.transform, "fruitCollider", ref m_fruitTrigger, ref selectedTool);
         });
 
         ToolAddLister(juicerTrans, (t) =>
         {
-            ToolDoLister(t, juicerBc2d.transform, "juicerCollider", ref m_juicerTrigger, ref tt);
+            ToolDoLister(t, juicerBc2d.transform, "juicerCollider", ref m_juicerTrigger, ref selectedTool);
         });
 
         ToolAddLister(plateTrans, (t) =>
         {
-            ToolDoLister(t, plateBc2d.transform, "plateCollider", ref m_plateTrigger, ref tt);
+            ToolDoLister(t, plateBc2d.transform, "plateCollider", ref m_plateTrigger, ref selectedTool);
         });
 
         ToolAddLister(tableTrans, (t) =>
         {
-            ToolDoLister(t, tableBc2d.transform, "tableCollider", ref m_tableTrigger, ref tt);
+            ToolDoLister(t, tableBc2d.transform, "tableCollider", ref m_tableTrigger, ref selectedTool);
         });
     }
 
@@ -997,8 +997,7 @@ public class LunchTimeView : CommonViewManager
         if (m_playAudio >= 3)
         {
             int index1 = UnityEngine.Random.Range(1, 5);
-            string play = "VO/Tools/lv4/d" + index1;
-            AudioManager.Instance.PlaySoundEffect(play);
+            AudioManager.Instance.PlaySoundEffect("VO/Tools/lv4/d" + index1);
             amadaAnimator.Play("amand_lv4_Cute_Cool_Amazing_Funny");
         }
         m_playAudio--;
@@ -1050,10 +1049,10 @@ public class LunchTimeView : CommonViewManager
         fruitSpr.name = "fruit1_" + index;
         FlyIcon(url, fruitSpr.transform, fruitSpr.transform.Find("ps").GetComponent<ParticleSystem>());
         AudioManager.Instance.PlaySoundEffect("Tools/particle");
-        m_lunchPlayAni++;
-        if (m_lunchPlayAni >= 3)
+        m_fruitPlayAni++;
+        if (m_fruitPlayAni >= 3)
         {
-            m_lunchPlayAni = 0;
+            m_fruitPlayAni = 0;
             AudioManager.Instance.PlaySoundEffect("lunch/lunch" + UnityEngine.Random.Range(1, 7));
         }
     }
@@ -1238,7 +1237,7 @@ public class LunchTimeView : CommonViewManager
         }
     }
 
-    void DealCPCEnd(Vector3 pos, int order, int order1 = 0, int order2 = 0)
+    void DealCPCEnd(Vector3 pos, int order, int downOrder = 0, int upOrder = 0)
     {
         m_selectCakePartTrans.DOLocalMove(pos, 1).OnComplete(() =>
         {
@@ -1250,8 +1249,8 @@ public class LunchTimeView : CommonViewManager
                     AudioManager.Instance.PlaySoundEffect("Tools/particle");
                     if (m_selectCakePartTrans.name.Equals("tcake1"))
                     {
-                        m_selectCakePartTrans.Find("d").GetComponent<SpriteRenderer>().sortingOrder = order1;
-                        m_selectCakePartTrans.Find("up").GetComponent<SpriteRenderer>().sortingOrder = order2;
+                        m_selectCakePartTrans.Find("d").GetComponent<SpriteRenderer>().sortingOrder = downOrder;
+                        m_selectCakePartTrans.Find("up").GetComponent<SpriteRenderer>().sortingOrder = upOrder;
                     }
                     else
                     {
@@ -1616,11 +1615,10 @@ public class LunchTimeView : CommonViewManager
                 }
                 for (int j = 0, max = temp.childCount; j < max; j++)
                 {
-                    var c = temp.GetChild(j);
-                    var t = c.GetComponent<SpriteRenderer>();
-                    if (t != null)
+                    var childSpr = temp.GetChild(j).GetComponent<SpriteRenderer>();
+                    if (childSpr != null)
                     {
-                        t.sortingOrder = 38;
+                        childSpr.sortingOrder = 38;
                     }
                 }
             }, () =>
@@ -1632,11 +1630,10 @@ public class LunchTimeView : CommonViewManager
                 }
                 for (int j = 0, max = temp.childCount; j < max; j++)
                 {
-                    var c = temp.GetChild(j);
-                    var t = c.GetComponent<SpriteRenderer>();
-                    if (t != null)
+                    var childSpr = temp.GetChild(j).GetComponent<SpriteRenderer>();
+                    if (childSpr != null)
                     {
-                        t.sortingOrder = 35;
+                        childSpr.sortingOrder = 35;
                     }
                 }
                 JuicerFinger();
@@ -1662,14 +1659,14 @@ public class LunchTimeView : CommonViewManager
                 ToolDoLister(t, juicerPartBc2d.transform, "machineBc2d", ref m_juicerPartTrigger, ref m_selectjuicerPartTrans);
             });
         }
-        Transform ts = null;
+        Transform selectedTool = null;
         ToolAddLister(furitBc2d.transform, (t) =>
         {
-            ToolDoLister(t, juicerPartBc2d.transform, "machineBc2d", ref m_boxTrigger, ref ts);
+            ToolDoLister(t, juicerPartBc2d.transform, "machineBc2d", ref m_boxTrigger, ref selectedTool);
         });
         ToolAddLister(huTrans, (t) =>
         {
-            ToolDoLister(t, huBc2d.transform, "huBc2d", ref m_huTrigger, ref ts);
+            ToolDoLister(t, huBc2d.transform, "huBc2d", ref m_huTrigger, ref selectedTool);
         });
     }
 
@@ -1731,10 +1728,10 @@ public class LunchTimeView : CommonViewManager
                     }
                     for (int i = 0; i < m_selectjuicerPartTrans.childCount; i++)
                     {
-                        var temp = m_selectjuicerPartTrans.GetChild(i).GetComponent<SpriteRenderer>();
-                        if (temp != null)
+                        var childSpr = m_selectjuicerPartTrans.GetChild(i).GetComponent<SpriteRenderer>();
+                        if (childSpr != null)
                         {
-                            temp.sortingOrder = 33;
+                            childSpr.sortingOrder = 33;
                         }
                     }
                     m_selectjuicerPartTrans.DOLocalMove(new Vector3(-0.7f, 1.37f, 0), 1).OnComplete(() =>
@@ -1780,10 +1777,10 @@ public class LunchTimeView : CommonViewManager
                 bc2d.enabled = false;
             }
 
-            var sdr1 = targetTrans.GetComponent<SpriteRenderer>();
-            if (sdr1 != null)
+            var spr = targetTrans.GetComponent<SpriteRenderer>();
+            if (spr != null)
             {
-                sdr1.sortingOrder = 34;
+                spr.sortingOrder = 34;
             }
             targetTrans.DOKill();
             targetTrans.DOLocalMove(new Vector3(-0.7f, 3f, -0.1f), 1).OnComplete(() =>
@@ -1825,10 +1822,10 @@ public class LunchTimeView : CommonViewManager
             {
                 huTrans.DOLocalRotate(new Vector3(0, 0, 60), 1).OnComplete(() =>
                 {
-                    var cu = gzTrans.Find("gzSpr");
-                    cu.GetComponent<SpriteRenderer>().sprite = j1;
-                    cu.localPosition = new Vector3(-0.29f, 0.3f, 0);
-                    cu.localEulerAngles = new Vector3(0, 0, -61.107f);
+                    var gzSprTrans = gzTrans.Find("gzSpr");
+                    gzSprTrans.GetComponent<SpriteRenderer>().sprite = j1;
+                    gzSprTrans.localPosition = new Vector3(-0.29f, 0.3f, 0);
+                    gzSprTrans.localEulerAngles = new Vector3(0, 0, -61.107f);
                     cupPs.Play();
                     m_OverCup = true;
                 });
@@ -2203,64 +2200,64 @@ public class LunchTimeView : CommonViewManager
 
     void BurgerFinger()
     {
-        var arr = new List<Vector3>();
-        arr.Clear();
+        var fromList = new List<Vector3>();
+        fromList.Clear();
         foreach (var item in burgerTransList)
         {
             if (item != null && item.gameObject.activeSelf && item.GetComponent<BoxCollider2D>() != null)
             {
-                arr.Add(item.position);
+                fromList.Add(item.position);
             }
         }
-        if (arr != null && arr.Count > 0)
+        if (fromList != null && fromList.Count > 0)
         {
-            FingerPToPByOneMore(arr, burgerPartBc2d.transform.position);
+            FingerPToPByOneMore(fromList, burgerPartBc2d.transform.position);
         }
     }
 
     void CakeFinger()
     {
-        var arr = new List<Vector3>();
-        arr.Clear();
+        var fromList = new List<Vector3>();
+        fromList.Clear();
         foreach (var item in cakeGameTransList)
         {
             if (item != null && item.gameObject.activeSelf && item.GetComponent<BoxCollider2D>() != null)
             {
-                arr.Add(item.position);
+                fromList.Add(item.position);
             }
         }
-        if (arr != null && arr.Count > 0)
+        if (fromList != null && fromList.Count > 0)
         {
-            FingerPToPByOneMore(arr, cakePartBc2d.transform.position);
+            FingerPToPByOneMore(fromList, cakePartBc2d.transform.position);
         }
     }
 
     void JuicerFinger()
     {
-        var arr = new List<Vector3>();
-        arr.Clear();
+        var fromList = new List<Vector3>();
+        fromList.Clear();
         foreach (var item in juicerTransList)
         {
             if (item != null && item.gameObject.activeSelf && item.GetComponent<BoxCollider2D>() != null)
             {
-                arr.Add(item.position);
+                fromList.Add(item.position);
             }
         }
-        if (arr != null && arr.Count > 0)
+        if (fromList != null && fromList.Count > 0)
         {
-            FingerPToPByOneMore(arr, juicerPartBc2d.transform.position);
+            FingerPToPByOneMore(fromList, juicerPartBc2d.transform.position);
         }
     }
 
     void EatFinger()
     {
-        var arr = new List<Vector3>();
-        arr.Clear();
+        var fromList = new List<Vector3>();
+        fromList.Clear();
         foreach (var item in eatTransList)
         {
             if (item != null)
             {
-                arr.Add(item.position);
+                fromList.Add(item.position);
             }
         }
         var target = new List<Vector3>();
@@ -2281,9 +2278,9 @@ public class LunchTimeView : CommonViewManager
         {
             target.Add(amadaCollider.transform.position);
         }
-        if (arr != null && arr.Count > 0)
+        if (fromList != null && fromList.Count > 0)
         {
-            FingerPToPByMore(arr, target);
+            FingerPToPByMore(fromList, target);
         }
     }
 
