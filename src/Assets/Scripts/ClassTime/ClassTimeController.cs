@@ -33,9 +33,9 @@ public class ClassTimeController : GamePageManager
     {
     }
 
-    private void OnApplicationPause(bool flag)
+    private void OnApplicationPause(bool pauseStatus)
     {
-        if (flag)
+        if (pauseStatus)
         {
             ui.PauseGame();
         }

@@ -325,8 +325,8 @@ public class ClassTimeUi : CommonUIManager
     void PassLv()
     {
         PlayerPrefs.SetInt("GetMap", 3);
-        int v = PlayerPrefs.GetInt("DoneMap", 0);
-        if (3 >= v)
+        int doneMap = PlayerPrefs.GetInt("DoneMap", 0);
+        if (3 >= doneMap)
         {
             PlayerPrefs.SetInt("DoneMap", 3);
         }

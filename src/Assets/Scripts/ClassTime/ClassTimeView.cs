@@ -223,9 +223,9 @@ public class ClassTimeView : CommonViewManager
 			{
 				m_resetTime = 0f;
 			}
-			int num = Mathf.RoundToInt(m_resetTime);
-			ClassTimeController.Instance.ui.SetResetTime(num);
-			if (num <= 0)
+			int secondsLeft = Mathf.RoundToInt(m_resetTime);
+			ClassTimeController.Instance.ui.SetResetTime(secondsLeft);
+			if (secondsLeft <= 0)
 			{
 				TimeOut();
 			}
@@ -240,21 +240,20 @@ public class ClassTimeView : CommonViewManager
 			{
 				m_progressTimeWait = UnityEngine.Random.Range(0.5f, 2f);
 				m_progressTimeCur = 0f;
-				int num = UnityEngine.Random.Range(1, 7);
-				AudioManager.Instance.PlaySoundEffect("chant/chant" + num);
+				AudioManager.Instance.PlaySoundEffect("chant/chant" + UnityEngine.Random.Range(1, 7));
 			}
 			m_progressTimeCur += Time.deltaTime * 0.8f;
 			if (m_progressTimeCur > 1f)
 			{
 				m_progressTimeCur = 1f;
 				m_totalCur += 1f;
-				float num2 = m_totalCur / m_totalCount;
-				if (num2 > 1f)
+				float totalProgress = m_totalCur / m_totalCount;
+				if (totalProgress > 1f)
 				{
-					num2 = 1f;
+					totalProgress = 1f;
 				}
-				ClassTimeController.Instance.ui.SetProgress(num2);
-				mclipValue = num2;
+				ClassTimeController.Instance.ui.SetProgress(totalProgress);
+				mclipValue = totalProgress;
 			}
 			ClassTimeController.Instance.ui.SetGameProgress(m_progressTimeCur);
 			if (m_progressTimeCur >= 1f)

@@ -137,17 +137,17 @@ public class ScienceClassView : CommonViewManager
 
     private float m_timeTotal = 3;
 
-    private float m_v1;
-    private float m_v2;
-    private float m_v3;
-    private float m_v4;
-    private float m_v5;
-    private float m_v6;
-    private float m_v7;
-    private float m_v8;
-    private float m_v9;
-    private float m_v10;
-    private float m_v11;
+    private float m_dirty1Progress;
+    private float m_dirty2Progress;
+    private float m_dirty3Progress;
+    private float m_dirty4Progress;
+    private float m_dirty5Progress;
+    private float m_dirty6Progress;
+    private float m_dirty7Progress;
+    private float m_dirty8Progress;
+    private float m_dirty9Progress;
+    private float m_dirty10Progress;
+    private float m_dirty11Progress;
     private float towelClipValue;
     private float combClipValue;
     private float soabClipValue;
@@ -223,9 +223,9 @@ public class ScienceClassView : CommonViewManager
 
         ToolFly(toolsTrans, new Vector3(0.68f, -5, 0), () =>
         {
-            SpriteRemoveBubbleTool sprr = sprinklerTrans.GetComponent<SpriteRemoveBubbleTool>();
-            sprr.bubbleTool = soapTrans.GetComponent<SpriteAddBubbleTool>();
-            sprr.onProgress += SprinklerProgress;
+            SpriteRemoveBubbleTool sprinklerTool = sprinklerTrans.GetComponent<SpriteRemoveBubbleTool>();
+            sprinklerTool.bubbleTool = soapTrans.GetComponent<SpriteAddBubbleTool>();
+            sprinklerTool.onProgress += SprinklerProgress;
 
             ToolsDragLister();
             ToolsColliderLister();
@@ -766,21 +766,21 @@ public class ScienceClassView : CommonViewManager
 
         if (towerTrans && towerTrans.GetComponent<BoxCollider2D>() && towerTrans.GetComponent<SpriteDrag>())
         {
-            DealTowerPart(m_dirty1Trigger, m_dirty1Trans, drityBc2d1.transform, ref m_oldD1V3, ref m_v1);
-            DealTowerPart(m_dirty2Trigger, m_dirty2Trans, drityBc2d2.transform, ref m_oldD2V3, ref m_v2);
-            DealTowerPart(m_dirty3Trigger, m_dirty3Trans, drityBc2d3.transform, ref m_oldD3V3, ref m_v3);
-            DealTowerPart(m_dirty4Trigger, m_dirty4Trans, drityBc2d4.transform, ref m_oldD4V3, ref m_v4);
-            DealTowerPart(m_dirty5Trigger, m_dirty5Trans, drityBc2d5.transform, ref m_oldD5V3, ref m_v5);
-            DealTowerPart(m_dirty6Trigger, m_dirty6Trans, drityBc2d6.transform, ref m_oldD6V3, ref m_v6);
-            DealTowerPart(m_dirty7Trigger, m_dirty7Trans, drityBc2d7.transform, ref m_oldD7V3, ref m_v7);
-            DealTowerPart(m_dirty8Trigger, m_dirty8Trans, drityBc2d8.transform, ref m_oldD8V3, ref m_v8);
-            DealTowerPart(m_dirty9Trigger, m_dirty9Trans, drityBc2d9.transform, ref m_oldD9V3, ref m_v9);
-            DealTowerPart(m_dirty10Trigger, m_dirty10Trans, drityBc2d10.transform, ref m_oldD10V3, ref m_v10);
-            DealTowerPart(m_dirty11Trigger, m_dirty11Trans, drityBc2d11.transform, ref m_oldD11V3, ref m_v11);
+            DealTowerPart(m_dirty1Trigger, m_dirty1Trans, drityBc2d1.transform, ref m_oldD1V3, ref m_dirty1Progress);
+            DealTowerPart(m_dirty2Trigger, m_dirty2Trans, drityBc2d2.transform, ref m_oldD2V3, ref m_dirty2Progress);
+            DealTowerPart(m_dirty3Trigger, m_dirty3Trans, drityBc2d3.transform, ref m_oldD3V3, ref m_dirty3Progress);
+            DealTowerPart(m_dirty4Trigger, m_dirty4Trans, drityBc2d4.transform, ref m_oldD4V3, ref m_dirty4Progress);
+            DealTowerPart(m_dirty5Trigger, m_dirty5Trans, drityBc2d5.transform, ref m_oldD5V3, ref m_dirty5Progress);
+            DealTowerPart(m_dirty6Trigger, m_dirty6Trans, drityBc2d6.transform, ref m_oldD6V3, ref m_dirty6Progress);
+            DealTowerPart(m_dirty7Trigger, m_dirty7Trans, drityBc2d7.transform, ref m_oldD7V3, ref m_dirty7Progress);
+            DealTowerPart(m_dirty8Trigger, m_dirty8Trans, drityBc2d8.transform, ref m_oldD8V3, ref m_dirty8Progress);
+            DealTowerPart(m_dirty9Trigger, m_dirty9Trans, drityBc2d9.transform, ref m_oldD9V3, ref m_dirty9Progress);
+            DealTowerPart(m_dirty10Trigger, m_dirty10Trans, drityBc2d10.transform, ref m_oldD10V3, ref m_dirty10Progress);
+            DealTowerPart(m_dirty11Trigger, m_dirty11Trans, drityBc2d11.transform, ref m_oldD11V3, ref m_dirty11Progress);
         }
     }
 
-    private void DealTowerPart(bool trigger, Transform triggerTrans, Transform targetTrans, ref Vector3 vOld, ref float v)
+    private void DealTowerPart(bool trigger, Transform triggerTrans, Transform targetTrans, ref Vector3 vOld, ref float progress)
     {
         if (trigger && triggerTrans != null)
         {
@@ -811,8 +811,8 @@ public class ScienceClassView : CommonViewManager
                     AudioManager.Instance.PlaySoundEffect("Tools/particle");
                 }
 
-                v = (1 - alp) / 11;
-                towelClipValue = m_v1 + m_v2 + m_v3 + m_v4 + m_v5 + m_v6 + m_v7 + m_v8 + m_v9 + m_v10 + m_v11;
+                progress = (1 - alp) / 11;
+                towelClipValue = m_dirty1Progress + m_dirty2Progress + m_dirty3Progress + m_dirty4Progress + m_dirty5Progress + m_dirty6Progress + m_dirty7Progress + m_dirty8Progress + m_dirty9Progress + m_dirty10Progress + m_dirty11Progress;
                 ScienceClassController.Instance.ui.SetProgress(towelClipValue, "Tools/swab");
                 sr.color = new Color(1, 1, 1, alp);
             }
@@ -838,55 +838,55 @@ public class ScienceClassView : CommonViewManager
                     m_combPlayMusic = true;
                     AudioManager.Instance.PlaySoundEffect("VO/Tools/lv5/comb");
                 }
-                float count = 0.05F;
-                var maxCountA = hair1Sr.color.a;
-                var maxCountB = hair2Sr.color.a;
-                var maxCountC = hair3Sr.color.a;
-                if (maxCountA > 0 && maxCountB < 1)
+                float alphaStep = 0.05F;
+                var hair1Alpha = hair1Sr.color.a;
+                var hair2Alpha = hair2Sr.color.a;
+                var hair3Alpha = hair3Sr.color.a;
+                if (hair1Alpha > 0 && hair2Alpha < 1)
                 {
-                    maxCountA -= count;
-                    maxCountB += count;
-                    maxCountA = (maxCountA <= 0) ? 0 : maxCountA;
-                    maxCountB = (maxCountB >= 1) ? 1 : maxCountB;
-                    combClipValue = maxCountB / 3;
+                    hair1Alpha -= alphaStep;
+                    hair2Alpha += alphaStep;
+                    hair1Alpha = (hair1Alpha <= 0) ? 0 : hair1Alpha;
+                    hair2Alpha = (hair2Alpha >= 1) ? 1 : hair2Alpha;
+                    combClipValue = hair2Alpha / 3;
                     ScienceClassController.Instance.ui.SetProgress(combClipValue, "Tools/swab");
-                    hair1Sr.color = new Color(1, 1, 1, maxCountA);
-                    hair2Sr.color = new Color(1, 1, 1, maxCountB);
-                    if (maxCountA <= 0)
+                    hair1Sr.color = new Color(1, 1, 1, hair1Alpha);
+                    hair2Sr.color = new Color(1, 1, 1, hair2Alpha);
+                    if (hair1Alpha <= 0)
                     {
                         hair1Sr.gameObject.SetActive(false);
                     }
                 }
 
-                if (maxCountB > 0 && maxCountC < 1 && !hair1Sr.gameObject.activeSelf)
+                if (hair2Alpha > 0 && hair3Alpha < 1 && !hair1Sr.gameObject.activeSelf)
                 {
-                    maxCountB -= count;
-                    maxCountC += count;
-                    maxCountB = (maxCountB <= 0) ? 0 : maxCountB;
-                    maxCountC = (maxCountC >= 1) ? 1 : maxCountC;
-                    hair2Sr.color = new Color(1, 1, 1, maxCountB);
-                    hair3Sr.color = new Color(1, 1, 1, maxCountC);
-                    if (maxCountB <= 0)
+                    hair2Alpha -= alphaStep;
+                    hair3Alpha += alphaStep;
+                    hair2Alpha = (hair2Alpha <= 0) ? 0 : hair2Alpha;
+                    hair3Alpha = (hair3Alpha >= 1) ? 1 : hair3Alpha;
+                    hair2Sr.color = new Color(1, 1, 1, hair2Alpha);
+                    hair3Sr.color = new Color(1, 1, 1, hair3Alpha);
+                    if (hair2Alpha <= 0)
                     {
                         hair2Sr.gameObject.SetActive(false);
                     }
-                    combClipValue = 0.33333333F + maxCountC / 3;
+                    combClipValue = 0.33333333F + hair3Alpha / 3;
                     ScienceClassController.Instance.ui.SetProgress(combClipValue, "Tools/swab");
                 }
 
-                if (maxCountC > 0 && !hair1Sr.gameObject.activeSelf && !hair2Sr.gameObject.activeSelf)
+                if (hair3Alpha > 0 && !hair1Sr.gameObject.activeSelf && !hair2Sr.gameObject.activeSelf)
                 {
-                    maxCountC -= count;
-                    combClipValue = 0.66666667F + (1 - maxCountC) / 3;
+                    hair3Alpha -= alphaStep;
+                    combClipValue = 0.66666667F + (1 - hair3Alpha) / 3;
 
-                    if (maxCountC <= 0)
+                    if (hair3Alpha <= 0)
                     {
-                        maxCountC = 0;
+                        hair3Alpha = 0;
                         combClipValue = 1;
                     }
                     ScienceClassController.Instance.ui.SetProgress(combClipValue, "Tools/swab");
-                    hair3Sr.color = new Color(1, 1, 1, maxCountC);
-                    if (maxCountC <= 0)
+                    hair3Sr.color = new Color(1, 1, 1, hair3Alpha);
+                    if (hair3Alpha <= 0)
                     {
                         hair3Sr.gameObject.SetActive(false);
                     }
@@ -925,16 +925,16 @@ public class ScienceClassView : CommonViewManager
 
     private void FingerByBottle()
     {
-        List<Vector3> ds = new List<Vector3>();
-        ds.Clear();
+        List<Vector3> startList = new List<Vector3>();
+        startList.Clear();
         foreach (var item in bottleSgTransList)
         {
             if (item != null && item.GetComponent<BoxCollider2D>() != null)
             {
-                ds.Add(item.position);
+                startList.Add(item.position);
             }
         }
-        FingerPToPByOneMore(ds, bottleBc2d.transform.position, true);
+        FingerPToPByOneMore(startList, bottleBc2d.transform.position, true);
     }
 
     private void DealPower()
@@ -1189,13 +1189,13 @@ public class ScienceClassView : CommonViewManager
     /// </summary>
     public void BubblProgressPart2()
     {
-        var a = soapTrans.GetComponent<SpriteAddBubbleTool>();
-        if (a == null)
+        var bubbleTool = soapTrans.GetComponent<SpriteAddBubbleTool>();
+        if (bubbleTool == null)
         {
             return;
         }
 
-        m_bubbleV2 = (float)a.curCount / (float)a.maxCount / 2f;
+        m_bubbleV2 = (float)bubbleTool.curCount / (float)bubbleTool.maxCount / 2f;
         soabClipValue = m_bubbleV1 + m_bubbleV2;
         ScienceClassController.Instance.ui.SetProgress(soabClipValue, "Tools/swab");
     }
@@ -1277,10 +1277,10 @@ public class ScienceClassView : CommonViewManager
     private void DealSoabCompelete()
     {
         m_soapOnOff = true;
-        WipeTool w = soapTrans.GetComponent<WipeTool>();
-        if (w != null)
+        WipeTool wipeTool = soapTrans.GetComponent<WipeTool>();
+        if (wipeTool != null)
         {
-            Destroy(w);
+            Destroy(wipeTool);
         }
 
         RemoveSdAndBc2d(soapTrans);
@@ -1624,8 +1624,8 @@ public class ScienceClassView : CommonViewManager
                                                              ToolFly(AlexObj.transform, new Vector3(3f, -0.68f, 0), null);
                                                              ToolFly(SmithObj.transform, new Vector3(-8f, -4.43f, 0), () =>
                                                             {
-                                                                Loading obj = Instantiate(Resources.Load<Loading>("Loading"));
-                                                                obj.nextScene = "Map";
+                                                                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                                                                loading.nextScene = "Map";
                                                             });
                                                          });
                                                     });
@@ -1686,8 +1686,8 @@ public class ScienceClassView : CommonViewManager
                                             ToolFly(AlexObj.transform, new Vector3(3f, -0.68f, 0), null);
                                             ToolFly(SmithObj.transform, new Vector3(-8f, -4.43f, 0), () =>
                                               {
-                                                  Loading obj = Instantiate(Resources.Load<Loading>("Loading"));
-                                                  obj.nextScene = "Map";
+                                                  Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                                                  loading.nextScene = "Map";
                                               });
                                         });
                                     });
@@ -1733,8 +1733,8 @@ public class ScienceClassView : CommonViewManager
                                 ToolFly(AlexObj.transform, new Vector3(3f, -0.68f, 0), null);
                                 ToolFly(SmithObj.transform, new Vector3(-8f, -4.43f, 0), () =>
                                  {
-                                     Loading obj = Instantiate(Resources.Load<Loading>("Loading"));
-                                     obj.nextScene = "Map";
+                                     Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                                     loading.nextScene = "Map";
                                  });
                             });
                         });
@@ -1766,8 +1766,8 @@ public class ScienceClassView : CommonViewManager
                     ToolFly(AlexObj.transform, new Vector3(3f, -0.68f, 0), null);
                     ToolFly(SmithObj.transform, new Vector3(-8f, -4.43f, 0), () =>
                     {
-                        Loading obj = Instantiate(Resources.Load<Loading>("Loading"));
-                        obj.nextScene = "Map";
+                        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                        loading.nextScene = "Map";
                     });
                 });
             });
@@ -1785,8 +1785,8 @@ public class ScienceClassView : CommonViewManager
         ToolFly(AlexObj.transform, new Vector3(3f, -0.68f, 0), null);
         ToolFly(SmithObj.transform, new Vector3(-8f, -4.43f, 0), () =>
           {
-              Loading obj = Instantiate(Resources.Load<Loading>("Loading"));
-              obj.nextScene = "Map";
+              Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+              loading.nextScene = "Map";
           });
     }
 

@@ -13,8 +13,8 @@ public class ScienveClassUi : CommonUIManager
 				int lv = PlayerPrefs.GetInt("DoneMap");
 				if(5 >= lv)
 					PlayerPrefs.SetInt("DoneMap", 5);
-				int isRated = PlayerPrefs.GetInt("rateUs", 0);
-				PlayerPrefs.SetInt("rateUs", isRated + 1);
+				int rateUsCount = PlayerPrefs.GetInt("rateUs", 0);
+				PlayerPrefs.SetInt("rateUs", rateUsCount + 1);
 				HideFinishBtn();
 				ScienceClassController.Instance.view.PlayEndAni();
 			});
