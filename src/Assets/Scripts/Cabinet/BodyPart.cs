@@ -56,11 +56,11 @@ public class BodyPart:MonoBehaviour
 		if(dest!=null&&src!=null&&src.sprite!=null)
 		{
 			dest.sprite=src.sprite;
-			Renderer r1=dest.transform.parent.GetComponent<Renderer>();
-			Renderer r2=src.transform.parent.GetComponent<Renderer>();
-			if(r1!=null && r2!=null)
+			Renderer destParentRenderer=dest.transform.parent.GetComponent<Renderer>();
+			Renderer srcParentRenderer=src.transform.parent.GetComponent<Renderer>();
+			if(destParentRenderer!=null && srcParentRenderer!=null)
 			{
-				r1.enabled=r2.enabled;
+				destParentRenderer.enabled=srcParentRenderer.enabled;
 			}
 			
 			src.sortingOrder=armature.sortingOrder;

@@ -308,8 +308,8 @@ public class CabinetUi : CommonUIManager
         AfterTime(8,()=>{
             m_canSkip = false;
             showBtn.SetActive(false);
-            var tempObj = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
-            tempObj.nextScene = "Map";
+            var loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+            loading.nextScene = "Map";
     
         });
     }
@@ -553,8 +553,8 @@ public class CabinetUi : CommonUIManager
             m_canSkip = false;
             showBtn.SetActive(false);
             maskObj.SetActive(false);
-               var tempObj = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
-            tempObj.nextScene = "Map";
+               var loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+            loading.nextScene = "Map";
         });
     }
 
@@ -569,8 +569,8 @@ public class CabinetUi : CommonUIManager
         m_canSkip = false;
         showBtn.SetActive(false);
         maskObj.SetActive(false);
-        var tempObj = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
-        tempObj.nextScene = "Map";
+        var loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = "Map";
         
     }
 

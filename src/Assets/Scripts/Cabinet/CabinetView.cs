@@ -316,42 +316,42 @@ public class CabinetView : CommonViewManager
         {
             Step1LockTools();
             ToolsDragLister();
-            Transform tt = null;
+            Transform selected = null;
             ToolAddLister(dustbinTrans, (t) =>
             {
-                ToolDoLister(t, dustbinBc2d.transform, "dustbinCollider", ref m_dustbinTrigger, ref tt);
+                ToolDoLister(t, dustbinBc2d.transform, "dustbinCollider", ref m_dustbinTrigger, ref selected);
             });
             ToolAddLister(clothTrans, (t) =>
             {
-                ToolDoLister(t, clothBc2d.transform, "clothCollider", ref m_clothTrigger, ref tt);
+                ToolDoLister(t, clothBc2d.transform, "clothCollider", ref m_clothTrigger, ref selected);
             });
             ToolAddLister(ballTrans, (t) =>
             {
-                ToolDoLister(t, ballBc2d.transform, "ballCollider", ref m_ballTrigger, ref tt);
+                ToolDoLister(t, ballBc2d.transform, "ballCollider", ref m_ballTrigger, ref selected);
             });
             ToolAddLister(shoesTrans, (t) =>
             {
-                ToolDoLister(t, shoesBc2d.transform, "shoesCollider", ref m_shoesTrigger, ref tt);
+                ToolDoLister(t, shoesBc2d.transform, "shoesCollider", ref m_shoesTrigger, ref selected);
             });
             ToolAddLister(bookTrans, (t) =>
             {
-                ToolDoLister(t, bookBc2d.transform, "bookCollider", ref m_bookTrigger, ref tt);
+                ToolDoLister(t, bookBc2d.transform, "bookCollider", ref m_bookTrigger, ref selected);
             });
             ToolAddLister(scheduleTrans, (t) =>
             {
-                ToolDoLister(t, scheduleBc2d.transform, "scheduleCollider", ref m_scheduleTrigger, ref tt);
+                ToolDoLister(t, scheduleBc2d.transform, "scheduleCollider", ref m_scheduleTrigger, ref selected);
             });
             ToolAddLister(stickerTrans, (t) =>
             {
-                ToolDoLister(t, scheduleBc2d.transform, "scheduleCollider", ref m_stickerTrigger, ref tt);
+                ToolDoLister(t, scheduleBc2d.transform, "scheduleCollider", ref m_stickerTrigger, ref selected);
             });
             ToolAddLister(cclothTrans, (t) =>
             {
-                ToolDoLister(t, cclothBc2d.transform, "cclothCollider", ref m_cclothTrigger, ref tt);
+                ToolDoLister(t, cclothBc2d.transform, "cclothCollider", ref m_cclothTrigger, ref selected);
             });
             ToolAddLister(cpantsTrans, (t) =>
             {
-                ToolDoLister(t, cpantsBc2d.transform, "cpantsCollider", ref m_cpantsTrigger, ref tt);
+                ToolDoLister(t, cpantsBc2d.transform, "cpantsCollider", ref m_cpantsTrigger, ref selected);
             });
             ScheduleAboutLister();
         });
@@ -1189,7 +1189,7 @@ public class CabinetView : CommonViewManager
     //点击图标
     public void OnStickerClick(GameObject go)
     {
-        string num = go.name.Substring(go.name.IndexOf("_") + 1);
+        string itemId = go.name.Substring(go.name.IndexOf("_") + 1);
         GameObject stickerClone = Instantiate(stickerCloneObj);
         stickerClone.transform.parent = stickerSaveObj.transform;
         stickerClone.transform.eulerAngles = Vector3.zero;
@@ -1199,7 +1199,7 @@ public class CabinetView : CommonViewManager
         stickerClone.transform.localPosition = new Vector3(1.8f, 0.8f, z);
         SpriteRenderer sr = stickerClone.GetComponent<SpriteRenderer>();
         sr.sortingOrder = 34;
-        string path = "Lv1/Sticker/sticker_" + num + ".png";
+        string path = "Lv1/Sticker/sticker_" + itemId + ".png";
         LoadOrReplaceTex(path, sr, (Texture2D t2d) =>
         {
             PolygonCollider2D pc2d = stickerClone.AddComponent<PolygonCollider2D>();
@@ -1246,15 +1246,15 @@ public class CabinetView : CommonViewManager
             {
                 Touch newTouch1 = Input.touches[0];
                 Touch newTouch2 = Input.touches[1];
-                float nowDistance = newTouch1.position.x - newTouch2.position.x;
+                float distx = newTouch1.position.x - newTouch2.position.x;
                 float disty = newTouch1.position.y - newTouch2.position.y;
-                float contrastDistance = Mathf.Sqrt(nowDistance * nowDistance + disty * disty);
+                float contrastDistance = Mathf.Sqrt(distx * distx + disty * disty);
                 if (!isTwoFinger)
                 {
                     lastDistance = contrastDistance;
                 }
-                float diretion = (contrastDistance - lastDistance) * 0.1f;
-                m_Selected.transform.localScale += new Vector3(diretion, diretion);
+                float scaleDelta = (contrastDistance - lastDistance) * 0.1f;
+                m_Selected.transform.localScale += new Vector3(scaleDelta, scaleDelta);
                 if (m_Selected.transform.localScale.x < 0.7f)
                 {
                     m_Selected.transform.localScale = new Vector3(0.7f, 0.7f, 1);
@@ -1474,10 +1474,10 @@ public class CabinetView : CommonViewManager
     void FlyIcon(GameObject go, Vector3 target, System.Action<string> call = null, ParticleSystem particle = null)
     {
         AudioManager.Instance.PlaySoundEffect("Tools/particle");
-        string num = go.name.Substring(go.name.IndexOf("_") + 1);
+        string itemId = go.name.Substring(go.name.IndexOf("_") + 1);
         if (call != null)
         {
-            call(num);
+            call(itemId);
         }
         if (particle)
         {
