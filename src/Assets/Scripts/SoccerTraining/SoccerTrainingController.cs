@@ -34,9 +34,9 @@ public class SoccerTrainingController : GamePageManager {
         view.UnlockLevels();
     }
 
-    void OnApplicationPause(bool flag)
+    void OnApplicationPause(bool paused)
     {
-        if (flag)
+        if (paused)
         {
             ui.PauseGame();
         }

@@ -65,8 +65,8 @@ public class SoccerTrainingUi : CommonUIManager {
 			int lv = PlayerPrefs.GetInt("DoneMap");
 			if(6 >= lv)
 				PlayerPrefs.SetInt("DoneMap", 6);
-			int isRated = PlayerPrefs.GetInt("rateUs", 0);
-			PlayerPrefs.SetInt("rateUs", isRated + 1);
+			int rateUsCount = PlayerPrefs.GetInt("rateUs", 0);
+			PlayerPrefs.SetInt("rateUs", rateUsCount + 1);
 			HideFinishBtn();
 
             SoccerTrainingController.Instance.view.StartCoroutine(SoccerTrainingController.Instance.view.Save());

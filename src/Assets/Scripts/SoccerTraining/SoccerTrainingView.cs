@@ -34,7 +34,7 @@ public class SoccerTrainingView : CommonViewManager
     Transform m_spiritbulbSelectTrans,m_grassSelectTrans;
     ScienceTrainingType m_type;
     float towelClipValue,combClipValue,spiritbulbClipValue,tweezersClipValue;
-    bool m_gameOver=true,m_pause=true;
+    bool m_gameOver=true,m_notPaused=true;
     float m_resetTime=30;
     bool m_towerOnOff,m_combOnOff,m_spiritbulbOnOff,m_tweezersOnOff,m_iceBagOnOff;
     Vector3 combOldV,hurt1OldV,hurt2OldV,hurt3OldV;
@@ -47,7 +47,7 @@ public class SoccerTrainingView : CommonViewManager
     bool m_towelPlay,m_combPlay,m_spiritbulbPlay,m_tweezersPlay,m_icebagPlay;
     bool m_clothPlay,m_pantsPlay;
     public Transform arrowP2_1, arrowP2_2, arrowP2_3;
-    int m_pantsPlayAni,m_clothPlayAni;
+    int m_clothPlayAni,m_pantsPlayAni;
 
     /// <summary>
     /// 预加载
@@ -149,7 +149,7 @@ public class SoccerTrainingView : CommonViewManager
         AfterTime(1f, () =>
         {
             m_kickWaiting = false;
-            if (m_pause)
+            if (m_notPaused)
             {
                 AlexAndBallAnimator();
             }
@@ -195,7 +195,7 @@ public class SoccerTrainingView : CommonViewManager
     public void RePauseGame()
     {
         m_ballBeginRotate = true;
-        m_pause = true;
+        m_notPaused = true;
         if (!m_gameOver && !m_kickWaiting)
         {
             AlexAndBallAnimator();
@@ -204,7 +204,7 @@ public class SoccerTrainingView : CommonViewManager
     public void PauseGame()
     {
         m_ballBeginRotate = false;
-        m_pause = false;
+        m_notPaused = false;
     }
     public bool IsOver()
     {
@@ -219,9 +219,9 @@ public class SoccerTrainingView : CommonViewManager
             {
                 m_resetTime = 0f;
             }
-            int s = Mathf.RoundToInt(m_resetTime);
-            SoccerTrainingController.Instance.ui.SetResetTime(s);
-            if (s <= 0)
+            int seconds = Mathf.RoundToInt(m_resetTime);
+            SoccerTrainingController.Instance.ui.SetResetTime(seconds);
+            if (seconds <= 0)
             {
                 //Time out
                 TimeOut();
@@ -233,13 +233,12 @@ public class SoccerTrainingView : CommonViewManager
         if (!m_gameOver)
         {
             m_myScore++;
-            int s = Mathf.RoundToInt(m_myScore);
-            if(s ==1 || s == 3 || s == 5 || s == 8 || s == 11 || s == 15 || s == 20)
+            int score = Mathf.RoundToInt(m_myScore);
+            if(score ==1 || score == 3 || score == 5 || score == 8 || score == 11 || score == 15 || score == 20)
             {
-                var t = UnityEngine.Random.Range(1, 4);
-                AudioManager.Instance.PlaySoundEffect("ball/ball"+t, 1f, 0f);
+                AudioManager.Instance.PlaySoundEffect("ball/ball"+UnityEngine.Random.Range(1, 4), 1f, 0f);
             }
-            SoccerTrainingController.Instance.ui.SetScoreTime(s);
+            SoccerTrainingController.Instance.ui.SetScoreTime(score);
         }
     }
     void TimeOut()
@@ -248,7 +247,7 @@ public class SoccerTrainingView : CommonViewManager
         //结束改变状态
         m_gameOver = true;
         m_ballBeginRotate = false;
-        m_pause = false;
+        m_notPaused = false;
         alexByBallAnimator.Play("alex_breath");
         netAnimator.Play("None");
         StopAllCoroutines();
@@ -301,11 +300,9 @@ public class SoccerTrainingView : CommonViewManager
     {
         m_myScore = 0;
         m_resetTime = 30;
-        int s = Mathf.RoundToInt(m_resetTime);
-        SoccerTrainingController.Instance.ui.SetResetTime(s);
-        s = Mathf.RoundToInt(m_myScore);
-        SoccerTrainingController.Instance.ui.SetScoreTime(s);
-        m_pause = true;
+        SoccerTrainingController.Instance.ui.SetResetTime(Mathf.RoundToInt(m_resetTime));
+        SoccerTrainingController.Instance.ui.SetScoreTime(Mathf.RoundToInt(m_myScore));
+        m_notPaused = true;
         BeginBallGame();
     }
     void GoToNextLv()
@@ -354,10 +351,10 @@ public class SoccerTrainingView : CommonViewManager
     void ToolsColliderLister()
     {
 
-        Transform tt = null;
+        Transform unusedSelected = null;
         ToolAddLister(combTrans, (t) =>
         {
-            ToolDoLister(t, combBc2d.transform, "combBc2d", ref m_combTrigger,ref tt);
+            ToolDoLister(t, combBc2d.transform, "combBc2d", ref m_combTrigger,ref unusedSelected);
 
         });
         ToolAddLister(spiritbulbTrans, (t) =>
@@ -371,20 +368,20 @@ public class SoccerTrainingView : CommonViewManager
             ToolDoListerByOnly(t, grassBc2d1.transform, "grass1", ref grass1Trigger, ref m_grassSelectTrans);
             ToolDoListerByOnly(t, grassBc2d2.transform, "grass2", ref grass2Trigger, ref m_grassSelectTrans);
             ToolDoListerByOnly(t, grassBc2d3.transform, "grass3", ref grass3Trigger, ref m_grassSelectTrans);
-            ToolDoLister(t, garbageBc2d.transform, "garbageCollider", ref garbageTrigger, ref tt);    
+            ToolDoLister(t, garbageBc2d.transform, "garbageCollider", ref garbageTrigger, ref unusedSelected);    
         });
         ToolAddLister(iceBagTrans, (t) =>
         {
-            ToolDoLister(t, iceBc2d.transform, "big1", ref iceTrigger, ref tt);
+            ToolDoLister(t, iceBc2d.transform, "big1", ref iceTrigger, ref unusedSelected);
         });
         ToolAddLister(clothTrans, (t) =>
         {
-            ToolDoLister(t, clothBc2d.transform, "clothBc2d", ref clothTrigger, ref tt);
+            ToolDoLister(t, clothBc2d.transform, "clothBc2d", ref clothTrigger, ref unusedSelected);
         });
         ToolAddLister(pantsTrans, (t) =>
         {
 
-            ToolDoLister(t, pantsBc2d.transform, "pantsBc2d", ref pantsTrigger, ref tt);
+            ToolDoLister(t, pantsBc2d.transform, "pantsBc2d", ref pantsTrigger, ref unusedSelected);
         });
     }
     void CreateTowerDragLister()
@@ -853,14 +850,14 @@ public class SoccerTrainingView : CommonViewManager
             if (addXY > 0.05f)
             {
                 //改变受伤图片的淡出程度
-                var hurtAlpha = 0.03f;
+                var alphaStep = 0.03f;
                 var sr = targetTrans.GetComponent<SpriteRenderer>();
                 float hurtOldAlpha = hurtSr.color.a;   //受伤图片的透明度
                 float hurtAlpha1 = sr.color.a;
                 if (hurtAlpha1 > 0 && hurtOldAlpha < 1f)
                 {
-                    hurtAlpha1 -= hurtAlpha;
-                    hurtOldAlpha += hurtAlpha;
+                    hurtAlpha1 -= alphaStep;
+                    hurtOldAlpha += alphaStep;
                     if (hurtAlpha1 <= 0)
                     {
                         hurtAlpha1 = 0;
@@ -1045,11 +1042,11 @@ public class SoccerTrainingView : CommonViewManager
         }
         else
         {
-            m_pantsPlayAni++;
-            if (m_pantsPlayAni >= 3)
+            m_clothPlayAni++;
+            if (m_clothPlayAni >= 3)
             {
                 alexAnimotor.Play("alex_lookself");
-                m_pantsPlayAni = 0;
+                m_clothPlayAni = 0;
                 AudioManager.Instance.PlaySoundEffect("cloth/cloth" + UnityEngine.Random.Range(1, 3), 1f, 0f);
             }
         }
@@ -1057,11 +1054,11 @@ public class SoccerTrainingView : CommonViewManager
     public void ChangePants(GameObject go)
     {
         FlyIcon(go, pantsBc2d.transform.localPosition, alexBodyPart.ChangePants, cPantsPs);
-        m_clothPlayAni++;
-        if (m_clothPlayAni >= 3)
+        m_pantsPlayAni++;
+        if (m_pantsPlayAni >= 3)
         {
             alexAnimotor.Play("alex_lookself");
-            m_clothPlayAni = 0;
+            m_pantsPlayAni = 0;
             AudioManager.Instance.PlaySoundEffect("cloth/cloth" + UnityEngine.Random.Range(1, 3), 1f, 0f);
         }
     }
@@ -1078,9 +1075,9 @@ public class SoccerTrainingView : CommonViewManager
     void FlyIcon(GameObject go, Vector3 target, Action<string> call = null, ParticleSystem particle = null)
     {
         AudioManager.Instance.PlaySoundEffect("Tools/particle", 1f, 0f);
-        string n = go.name.Substring(go.name.IndexOf("_") + 1);
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
         if (call != null)
-            call(n);
+            call(index);
         if (particle)
             particle.Play();
     }
