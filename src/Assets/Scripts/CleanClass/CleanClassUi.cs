@@ -304,8 +304,8 @@ public class CleanClassUi : CommonUIManager
                 m_canSkip = false;
                 showBtn.SetActive(false);
                 maskObj.SetActive(false);
-                Loading l = Instantiate(Resources.Load<Loading>("Loading"));
-                l.nextScene = "Map";
+                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "Map";
             });
     }
 
@@ -326,8 +326,8 @@ public class CleanClassUi : CommonUIManager
                 m_canSkip = false;
                 showBtn.SetActive(false);
                 maskObj.SetActive(false);
-                Loading l = Instantiate(Resources.Load<Loading>("Loading"));
-                l.nextScene = "Map";
+                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "Map";
             });
     }
 

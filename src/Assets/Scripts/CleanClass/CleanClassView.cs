@@ -332,29 +332,29 @@ public class CleanClassView : CommonViewManager
         Vector3 point = mobBc2d.transform.position - waterBc2d.transform.position;
 
         RaycastHit2D[] hits = Physics2D.RaycastAll(mobBc2d.transform.position, point);
-        int pl = 0;
+        int onWater = 0;
         for (int i = 0; i < hits.Length; i++)
         {
             if (hits[i].collider.name.Equals("waterSpr"))
             {
-                pl = 1;
+                onWater = 1;
                 break;
             }
         }
-        mobTrans.GetComponent<Animator>().enabled = pl == 1 ? true : false;
-        if (pl == 1 && m_oldMobV3 != mobBc2d.transform.position)
+        mobTrans.GetComponent<Animator>().enabled = onWater == 1 ? true : false;
+        if (onWater == 1 && m_oldMobV3 != mobBc2d.transform.position)
         {
             m_oldMobV3 = mobBc2d.transform.position;
-            float a = waterTrans.GetComponent<SpriteRenderer>().color.a;
-            a -= 0.005f;
-            if (a < 0)
+            float waterAlpha = waterTrans.GetComponent<SpriteRenderer>().color.a;
+            waterAlpha -= 0.005f;
+            if (waterAlpha < 0)
             {
-                a = 0f;
+                waterAlpha = 0f;
             }
-            clipValue = 1 - a;
+            clipValue = 1 - waterAlpha;
             CleanClassController.Instance.ui.SetProgress(clipValue, "Tools/swab");
-            waterTrans.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, a);
-            if (a <= 0)
+            waterTrans.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, waterAlpha);
+            if (waterAlpha <= 0)
             {
                 ps.Play();
                 AudioManager.Instance.PlaySoundEffect("Tools/particle");
@@ -606,8 +606,8 @@ public class CleanClassView : CommonViewManager
 
     public void OnChangeBlackBoardClick(GameObject go)
     {
-        string url = go.name.Substring(go.name.IndexOf("_") + 1);
-        string path = "Lv2/Blackboard/blackboard_0" + url + ".png";
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
+        string path = "Lv2/Blackboard/blackboard_0" + index + ".png";
         FlyIcon(path, blackBoardTrans, blackBoardTrans.Find("ps").GetComponent<ParticleSystem>());
         AudioManager.Instance.PlaySoundEffect("Tools/particle");
         m_blackPlayAni++;
@@ -628,8 +628,8 @@ public class CleanClassView : CommonViewManager
 
     public void OnChangeFlagClick(GameObject go)
     {
-        string url = go.name.Substring(go.name.IndexOf("_") + 1);
-        string path = "Lv2/Flag/flag_0" + url + ".png";
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
+        string path = "Lv2/Flag/flag_0" + index + ".png";
         FlyIcon(path, flagTrans, flagTrans.Find("ps").GetComponent<ParticleSystem>());
         AudioManager.Instance.PlaySoundEffect("Tools/particle");
         m_flagPlayAni++;
@@ -650,8 +650,8 @@ public class CleanClassView : CommonViewManager
     }
     public void OnChangeChairClick(GameObject go)
     {
-        string url = go.name.Substring(go.name.IndexOf("_") + 1);
-        string path = "Lv2/Chair/chair_0" + url + ".png";
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
+        string path = "Lv2/Chair/chair_0" + index + ".png";
 
         FlyIcon(path, chair1, chair1.Find("ps").GetComponent<ParticleSystem>());
         FlyIcon(path, chair2, chair2.Find("ps").GetComponent<ParticleSystem>());
@@ -675,8 +675,8 @@ public class CleanClassView : CommonViewManager
     }
     public void OnChangeDeskClick(GameObject go)
     {
-        string url = go.name.Substring(go.name.IndexOf("_") + 1);
-        string path = "Lv2/Desk/desk_0" + url + ".png";
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
+        string path = "Lv2/Desk/desk_0" + index + ".png";
 
         FlyIcon(path, desk1, desk1.Find("ps").GetComponent<ParticleSystem>());
         FlyIcon(path, desk2, desk2.Find("ps").GetComponent<ParticleSystem>());
@@ -776,8 +776,7 @@ public class CleanClassView : CommonViewManager
 
     public void UnlockLevels()
     {
-        UIToolIconButton[] tiBtns = ToolsTrans.GetComponentsInChildren<UIToolIconButton>(true);
-        foreach (var item in tiBtns)
+        foreach (var item in ToolsTrans.GetComponentsInChildren<UIToolIconButton>(true))
         {
             item.Unlock();
         }
