@@ -75,8 +75,8 @@ public class ComicView : CommonViewManager {
                 AudioManager.Instance.StopSoundEffect(soundPath);
             }
             StopAllCoroutines();
-            Loading loadingPrefab = GameObject.Instantiate<Loading>(Resources.Load<Loading>("Loading"));
-            loadingPrefab.nextScene = "Map";
+            Loading loading = GameObject.Instantiate<Loading>(Resources.Load<Loading>("Loading"));
+            loading.nextScene = "Map";
         });
     }
 
@@ -90,8 +90,8 @@ public class ComicView : CommonViewManager {
             AfterTime(0.5f, () =>
             {
                 StopAllCoroutines();
-                Loading loadingPrefab = GameObject.Instantiate<Loading>(Resources.Load<Loading>("Loading"));
-                loadingPrefab.nextScene = "Map";
+                Loading loading = GameObject.Instantiate<Loading>(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "Map";
                 AudioManager.Instance.StopMusicByPath(soundPath);
             });
         }

@@ -38,17 +38,17 @@ public class SpriteRemoveBubbleTool : MonoBehaviour
         Vector3 pos = (sprayPoint != null ? sprayPoint : transform).position;
         for (int i = bubbleTool.bubbleList.Count - 1; i >= 0; i--)
         {
-            Transform b = bubbleTool.bubbleList[i];
-            if (b == null)
+            Transform bubble = bubbleTool.bubbleList[i];
+            if (bubble == null)
             {
                 bubbleTool.bubbleList.RemoveAt(i);
                 continue;
             }
-            if (Vector2.Distance(b.position, pos) <= RADIUS)
+            if (Vector2.Distance(bubble.position, pos) <= RADIUS)
             {
                 bubbleTool.bubbleList.RemoveAt(i);
-                b.DOKill();
-                b.DOScale(Vector3.zero, 0.2f).OnComplete(() => Destroy(b.gameObject));
+                bubble.DOKill();
+                bubble.DOScale(Vector3.zero, 0.2f).OnComplete(() => Destroy(bubble.gameObject));
             }
         }
         float progress = bubbleTool.curCount > 0 ? 1f - (float)bubbleTool.bubbleList.Count / bubbleTool.curCount : 1f;

@@ -47,19 +47,19 @@ public class HomeUI : MonoBehaviour {
     public void OnClickShop()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        Transform iapPopUpPrefab = Instantiate(Resources.Load<Transform>("IapPopUp"));
-        iapPopUpPrefab.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        iapPopUpPrefab.localScale = Vector3.one;
-        iapPopUpPrefab.localPosition = Vector3.zero;
+        Transform iapPopUp = Instantiate(Resources.Load<Transform>("IapPopUp"));
+        iapPopUp.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        iapPopUp.localScale = Vector3.one;
+        iapPopUp.localPosition = Vector3.zero;
     }
 
 
-    void OnAudioChange(bool flag)
+    void OnAudioChange(bool isMuted)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        btnSound.GetComponent<Toggle>().isOn = flag;
-        PlayerPrefs.SetInt("audio", (flag == true) ? 0 : 1);
-        AudioListener.volume = (flag == true) ? 0 : 1;
+        btnSound.GetComponent<Toggle>().isOn = isMuted;
+        PlayerPrefs.SetInt("audio", (isMuted == true) ? 0 : 1);
+        AudioListener.volume = (isMuted == true) ? 0 : 1;
         PlayerPrefs.Save();
     }
 
@@ -72,10 +72,10 @@ public class HomeUI : MonoBehaviour {
     public void ShowRateus()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        RateUsPopUp rateUsPopUpPrefab = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
-        rateUsPopUpPrefab.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-        rateUsPopUpPrefab.transform.localScale = Vector3.one;
-        rateUsPopUpPrefab.transform.localPosition = Vector3.zero;
+        RateUsPopUp rateUsPopUp = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+        rateUsPopUp.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        rateUsPopUp.transform.localScale = Vector3.one;
+        rateUsPopUp.transform.localPosition = Vector3.zero;
     }
 
 }

@@ -24,10 +24,10 @@ public class HomeView : CommonViewManager
     private void SetMoreGameBtn()
     {
         this.moreGameTrans = GameObject.Find("MoreGameButton").transform;
-        float num = ((float)Screen.width / (float)Screen.height) * 1.28f - 4.42f;
+        float y = ((float)Screen.width / (float)Screen.height) * 1.28f - 4.42f;
         float x = this.moreGameTrans.localPosition.x;
         float z = this.moreGameTrans.localPosition.z;
-        this.moreGameTrans.localPosition = new Vector3(x, num, z);
+        this.moreGameTrans.localPosition = new Vector3(x, y, z);
     }
 
     public override void PreLoad()
@@ -134,9 +134,9 @@ public class HomeView : CommonViewManager
 
     void NextScene(string sceneName, float time)
     {
-        Loading loadingPrefab = Instantiate(Resources.Load<Loading>("Loading"));
-        loadingPrefab.nextScene = sceneName;
-        loadingPrefab.delay = time;
+        Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+        loading.nextScene = sceneName;
+        loading.delay = time;
     }
 
     void Update()

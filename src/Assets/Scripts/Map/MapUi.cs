@@ -21,7 +21,7 @@ public class MapUi : MonoBehaviour
 	private Vector2 m_posMoreGame;
 	
 	private bool m_isShow = false;
-	private bool m_flag = false;
+	private bool m_isAudioOn = false;
 
 	private bool m_canClick = true;
 
@@ -123,18 +123,18 @@ public class MapUi : MonoBehaviour
 		btnMoreGame.DOAnchorPos(m_posMusic, Speed);
 	}
 
-	public void SetEnabled(Transform trans, bool flag = false)
+	public void SetEnabled(Transform trans, bool isEnabled = false)
 	{
 		if(trans.GetComponent<UnityEngine.UI.Button>() != null)
 		{
-			trans.GetComponent<UnityEngine.UI.Button>().enabled = flag;
+			trans.GetComponent<UnityEngine.UI.Button>().enabled = isEnabled;
 		}
 	}
 
 	public void MusicShow()
 	{
-		m_flag = PlayerPrefs.GetInt("audio", 1) == 1;
-		if(m_flag == true)
+		m_isAudioOn = PlayerPrefs.GetInt("audio", 1) == 1;
+		if(m_isAudioOn == true)
 		{
 			btnMusicOff.gameObject.SetActive(false);
 			btnMusic.gameObject.SetActive(true);
@@ -146,11 +146,11 @@ public class MapUi : MonoBehaviour
 		}
 	}
 
-	void OnAudioChange(bool flag)
+	void OnAudioChange(bool isMuted)
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/button_common",1);
-		PlayerPrefs.SetInt("audio", flag == true ? 0 : 1);
-		AudioListener.volume = (flag == true ? 0 : 1);
+		PlayerPrefs.SetInt("audio", isMuted == true ? 0 : 1);
+		AudioListener.volume = (isMuted == true ? 0 : 1);
 		PlayerPrefs.Save();
 	} 
 
@@ -198,7 +198,7 @@ public class MapUi : MonoBehaviour
 		m_canClick = false;
 
 		AudioManager.Instance.PlaySoundEffect("UI/button_common",1);
-		RateUsPopUp Rate = (RateUsPopUp)Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+		RateUsPopUp Rate = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
 		Rate.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 		Rate.transform.localScale = Vector3.one;
 		Rate.transform.localPosition = Vector3.zero;
@@ -208,9 +208,9 @@ public class MapUi : MonoBehaviour
 
 	public void OnMusicClick(){
 		AudioManager.Instance.PlaySoundEffect("UI/button_common",1);
-		m_flag = !m_flag;
-		PlayerPrefs.SetInt("audio", m_flag == true ? 1 : 0);
-		AudioListener.volume = (m_flag == true ? 1 : 0);
+		m_isAudioOn = !m_isAudioOn;
+		PlayerPrefs.SetInt("audio", m_isAudioOn == true ? 1 : 0);
+		AudioListener.volume = (m_isAudioOn == true ? 1 : 0);
 		PlayerPrefs.Save();
 		MusicShow();
 	} 
@@ -255,8 +255,8 @@ public class MapUi : MonoBehaviour
 
         ConfirmPopUpController Confirm = ConfirmPopUpController.CreateAlert();
         m_canClick = true;
-        Confirm.Show("Are you sure you want to reset this game?", (bool flag) => {
-            if(flag == true)
+        Confirm.Show("Are you sure you want to reset this game?", (bool isYes) => {
+            if(isYes == true)
             {
 				UnlockManager.instance.ResetMapLevel();
 

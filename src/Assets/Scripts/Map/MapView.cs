@@ -45,12 +45,12 @@ public class MapView : CommonViewManager
 		int isRateUs = PlayerPrefs.GetInt("rateUsOk", 0);
 		if(isRateUs == 0)
 		{	
-			int index = PlayerPrefs.GetInt("rateUs", 0);
-			if(index >= 6)
+			int rateUsCount = PlayerPrefs.GetInt("rateUs", 0);
+			if(rateUsCount >= 6)
 			{
 				PlayerPrefs.SetInt("rateUs", 0);
 				
-				RateUsPopUp Rate = (RateUsPopUp)Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+				RateUsPopUp Rate = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
 				Rate.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 				Rate.transform.localScale = Vector3.one;
 				Rate.transform.localPosition = Vector3.zero;
@@ -58,7 +58,7 @@ public class MapView : CommonViewManager
 		}
 	}
 
-	int m_lvS = 0;
+	int m_shownLvCount = 0;
 	void PlayLvOutAni()
 	{
 		if(false == m_isLoadCompelete)
@@ -74,11 +74,11 @@ public class MapView : CommonViewManager
 		lvTransList[0].DOKill();
 
 		lvTransList[0].DOScale(Vector3.one,0.15f).SetEase(Ease.Linear).OnComplete(() => {
-			if(m_lvS == 0 || m_lvS == 2 || m_lvS == 4)
+			if(m_shownLvCount == 0 || m_shownLvCount == 2 || m_shownLvCount == 4)
 			{
 				AudioManager.Instance.PlaySoundEffect("Tools/fly",1);
 			}
-			m_lvS ++;
+			m_shownLvCount ++;
 
 			Transform lvSTrans = lvTransList[0];	
 			lvTransList.Remove(lvSTrans);

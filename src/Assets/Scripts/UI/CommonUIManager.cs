@@ -87,20 +87,20 @@ public class CommonUIManager : MonoBehaviour
         });
     }
 
-    public void SetArrowMoveX(GameObject obj, bool isMoveShow = true)
+    public void SetArrowMoveX(GameObject arrow, bool isMoveShow = true)
     {
         doneArrow.transform.localPosition = m_donePosOld;
         if (isMoveShow)
         {
-            obj.SetActive(true);
-            obj.transform.DOKill();
-            float x = obj.transform.localPosition.x;
-            obj.transform.DOLocalMoveX(x + 15, 0.5f).SetLoops(-1, LoopType.Yoyo);
+            arrow.SetActive(true);
+            arrow.transform.DOKill();
+            float x = arrow.transform.localPosition.x;
+            arrow.transform.DOLocalMoveX(x + 15, 0.5f).SetLoops(-1, LoopType.Yoyo);
         }
         else
         {
-            obj.transform.DOKill();
-            obj.SetActive(false);
+            arrow.transform.DOKill();
+            arrow.SetActive(false);
         }
     }
 
@@ -160,7 +160,7 @@ public class CommonUIManager : MonoBehaviour
         {
             m_progress.localPosition = m_topHidePos.localPosition;
             m_progress.gameObject.SetActive(true);
-            Vector3 newV3 = (Vector3)m_progressBar.sizeDelta;
+            Vector3 newV3 = m_progressBar.sizeDelta;
             newV3.x = 0;
             m_progressBar.sizeDelta = newV3;
             SetProgress(curPValue, "Tools/swab");
@@ -363,10 +363,10 @@ public class CommonUIManager : MonoBehaviour
     {
         if (secondContent.childCount > 0)
         {
-            RectTransform tmpT = secondContent.GetChild(0) as RectTransform;
-            tmpT.SetParent(this.transform);
-            tmpT.anchoredPosition = new Vector2(2000, 2000);
-            tmpT.gameObject.SetActive(false);
+            RectTransform bar = secondContent.GetChild(0) as RectTransform;
+            bar.SetParent(this.transform);
+            bar.anchoredPosition = new Vector2(2000, 2000);
+            bar.gameObject.SetActive(false);
         }
     }
 
@@ -411,14 +411,14 @@ public class CommonUIManager : MonoBehaviour
     {
         if (trans == null)
             return;
-        UIButtonDown selt = trans.GetComponent<UIButtonDown>();
-        if (selt == null)
-            selt = trans.gameObject.AddComponent<UIButtonDown>();
+        UIButtonDown buttonDown = trans.GetComponent<UIButtonDown>();
+        if (buttonDown == null)
+            buttonDown = trans.gameObject.AddComponent<UIButtonDown>();
         if (needUITouchScale && trans.GetComponent<UITouchScale>() == null)
             trans.gameObject.AddComponent<UITouchScale>();
         if (needUITouchScale && trans.GetComponent<UITouchScale>() != null)
             trans.GetComponent<UITouchScale>().enabled = true;
-        selt.AddListener(e, soundPath);
+        buttonDown.AddListener(e, soundPath);
     }
     protected void removeButtonClick(Button button, System.Action e)
     {
@@ -430,14 +430,14 @@ public class CommonUIManager : MonoBehaviour
     {
         if (trans == null)
             return;
-        UIButtonDown selt = trans.GetComponent<UIButtonDown>();
-        if (selt == null)
+        UIButtonDown buttonDown = trans.GetComponent<UIButtonDown>();
+        if (buttonDown == null)
             return;
         if (trans.GetComponent<UITouchScale>() != null)
         {
             trans.gameObject.GetComponent<UITouchScale>().enabled = false;
         }
-        selt.RemoveListener(e);
+        buttonDown.RemoveListener(e);
     }
     protected void removeButtonAllClick(Button button)
     {
@@ -449,10 +449,10 @@ public class CommonUIManager : MonoBehaviour
     {
         if (trans == null)
             return;
-        UIButtonDown selt = trans.GetComponent<UIButtonDown>();
-        if (selt == null)
+        UIButtonDown buttonDown = trans.GetComponent<UIButtonDown>();
+        if (buttonDown == null)
             return;
-        selt.RemoveAllListener();
+        buttonDown.RemoveAllListener();
     }
 
 
