@@ -1189,7 +1189,7 @@ public class CabinetView : CommonViewManager
     //点击图标
     public void OnStickerClick(GameObject go)
     {
-        string itemId = go.name.Substring(go.name.IndexOf("_") + 1);
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
         GameObject stickerClone = Instantiate(stickerCloneObj);
         stickerClone.transform.parent = stickerSaveObj.transform;
         stickerClone.transform.eulerAngles = Vector3.zero;
@@ -1199,7 +1199,7 @@ public class CabinetView : CommonViewManager
         stickerClone.transform.localPosition = new Vector3(1.8f, 0.8f, z);
         SpriteRenderer sr = stickerClone.GetComponent<SpriteRenderer>();
         sr.sortingOrder = 34;
-        string path = "Lv1/Sticker/sticker_" + itemId + ".png";
+        string path = "Lv1/Sticker/sticker_" + index + ".png";
         LoadOrReplaceTex(path, sr, (Texture2D t2d) =>
         {
             PolygonCollider2D pc2d = stickerClone.AddComponent<PolygonCollider2D>();
@@ -1474,10 +1474,10 @@ public class CabinetView : CommonViewManager
     void FlyIcon(GameObject go, Vector3 target, System.Action<string> call = null, ParticleSystem particle = null)
     {
         AudioManager.Instance.PlaySoundEffect("Tools/particle");
-        string itemId = go.name.Substring(go.name.IndexOf("_") + 1);
+        string index = go.name.Substring(go.name.IndexOf("_") + 1);
         if (call != null)
         {
-            call(itemId);
+            call(index);
         }
         if (particle)
         {

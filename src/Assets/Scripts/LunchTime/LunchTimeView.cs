@@ -236,35 +236,35 @@ public class LunchTimeView : CommonViewManager
 
     void ToolsColliderLister()
     {
-        Transform selectedTool = null;
+        Transform selected = null;
         ToolAddLister(cakeTrans, (t) =>
             {
-                ToolDoLister(t, cakeBc2d.transform, "cakeCollider", ref m_cakeTrigger, ref selectedTool);
+                ToolDoLister(t, cakeBc2d.transform, "cakeCollider", ref m_cakeTrigger, ref selected);
             });
 
         ToolAddLister(burgerTrans, (t) =>
         {
-            ToolDoLister(t, burgerBc2d.transform, "burgerCollider", ref m_burgerTrigger, ref selectedTool);
+            ToolDoLister(t, burgerBc2d.transform, "burgerCollider", ref m_burgerTrigger, ref selected);
         });
 
         ToolAddLister(fruitTrans, (t) =>
         {
-            ToolDoLister(t, fruitBc2d.transform, "fruitCollider", ref m_fruitTrigger, ref selectedTool);
+            ToolDoLister(t, fruitBc2d.transform, "fruitCollider", ref m_fruitTrigger, ref selected);
         });
 
         ToolAddLister(juicerTrans, (t) =>
         {
-            ToolDoLister(t, juicerBc2d.transform, "juicerCollider", ref m_juicerTrigger, ref selectedTool);
+            ToolDoLister(t, juicerBc2d.transform, "juicerCollider", ref m_juicerTrigger, ref selected);
         });
 
         ToolAddLister(plateTrans, (t) =>
         {
-            ToolDoLister(t, plateBc2d.transform, "plateCollider", ref m_plateTrigger, ref selectedTool);
+            ToolDoLister(t, plateBc2d.transform, "plateCollider", ref m_plateTrigger, ref selected);
         });
 
         ToolAddLister(tableTrans, (t) =>
         {
-            ToolDoLister(t, tableBc2d.transform, "tableCollider", ref m_tableTrigger, ref selectedTool);
+            ToolDoLister(t, tableBc2d.transform, "tableCollider", ref m_tableTrigger, ref selected);
         });
     }
 
@@ -1659,14 +1659,14 @@ public class LunchTimeView : CommonViewManager
                 ToolDoLister(t, juicerPartBc2d.transform, "machineBc2d", ref m_juicerPartTrigger, ref m_selectjuicerPartTrans);
             });
         }
-        Transform selectedTool = null;
+        Transform selected = null;
         ToolAddLister(furitBc2d.transform, (t) =>
         {
-            ToolDoLister(t, juicerPartBc2d.transform, "machineBc2d", ref m_boxTrigger, ref selectedTool);
+            ToolDoLister(t, juicerPartBc2d.transform, "machineBc2d", ref m_boxTrigger, ref selected);
         });
         ToolAddLister(huTrans, (t) =>
         {
-            ToolDoLister(t, huBc2d.transform, "huBc2d", ref m_huTrigger, ref selectedTool);
+            ToolDoLister(t, huBc2d.transform, "huBc2d", ref m_huTrigger, ref selected);
         });
     }
 

@@ -291,7 +291,7 @@ public class ScienceClassView : CommonViewManager
 
     private void ToolsColliderLister()
     {
-        Transform tt = null;
+        Transform selected = null;
         ToolAddLister(towerTrans, t =>
         {
             ToolDoLister(t, drityBc2d1.transform, "bdirtySpr3", ref m_dirty1Trigger, ref m_dirty1Trans);
@@ -308,25 +308,25 @@ public class ScienceClassView : CommonViewManager
         });
         ToolAddLister(combTrans, t =>
         {
-            ToolDoLister(t, combBc2d.transform, "hairCollider", ref m_combTrigger, ref tt);
+            ToolDoLister(t, combBc2d.transform, "hairCollider", ref m_combTrigger, ref selected);
         });
         ToolAddLister(bottleTrans, t =>
         {
-            ToolDoLister(t, bottleBc2d.transform, "BottleCollider", ref m_bottleTrigger, ref tt);
+            ToolDoLister(t, bottleBc2d.transform, "BottleCollider", ref m_bottleTrigger, ref selected);
         });
         //SgToolsColliderLister
         SgToolsColliderLister();
         ToolAddLister(powderTrans, t =>
         {
-            ToolDoLister(t, powderBc2d.transform, "powerCollider", ref m_powderTrigger, ref tt);
+            ToolDoLister(t, powderBc2d.transform, "powerCollider", ref m_powderTrigger, ref selected);
         });
         ToolAddLister(beakerTrans, t =>
         {
-            ToolDoLister(t, beakerBc2d.transform, "powerCollider", ref m_beakerTrigger, ref tt);
+            ToolDoLister(t, beakerBc2d.transform, "powerCollider", ref m_beakerTrigger, ref selected);
         });
         ToolAddLister(matchTrans, t =>
         {
-            ToolDoLister(t, mathchBc2d.transform, "matchCollider", ref m_matchTrigger, ref tt);
+            ToolDoLister(t, mathchBc2d.transform, "matchCollider", ref m_matchTrigger, ref selected);
         });
     }
 

@@ -34,9 +34,9 @@ public class SoccerTrainingController : GamePageManager {
         view.UnlockLevels();
     }
 
-    void OnApplicationPause(bool paused)
+    void OnApplicationPause(bool pauseStatus)
     {
-        if (paused)
+        if (pauseStatus)
         {
             ui.PauseGame();
         }

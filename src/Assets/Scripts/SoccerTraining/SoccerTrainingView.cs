@@ -34,7 +34,7 @@ public class SoccerTrainingView : CommonViewManager
     Transform m_spiritbulbSelectTrans,m_grassSelectTrans;
     ScienceTrainingType m_type;
     float towelClipValue,combClipValue,spiritbulbClipValue,tweezersClipValue;
-    bool m_gameOver=true,m_notPaused=true;
+    bool m_gameOver=true,m_isPlaying=true;
     float m_resetTime=30;
     bool m_towerOnOff,m_combOnOff,m_spiritbulbOnOff,m_tweezersOnOff,m_iceBagOnOff;
     Vector3 combOldV,hurt1OldV,hurt2OldV,hurt3OldV;
@@ -149,7 +149,7 @@ public class SoccerTrainingView : CommonViewManager
         AfterTime(1f, () =>
         {
             m_kickWaiting = false;
-            if (m_notPaused)
+            if (m_isPlaying)
             {
                 AlexAndBallAnimator();
             }
@@ -195,7 +195,7 @@ public class SoccerTrainingView : CommonViewManager
     public void RePauseGame()
     {
         m_ballBeginRotate = true;
-        m_notPaused = true;
+        m_isPlaying = true;
         if (!m_gameOver && !m_kickWaiting)
         {
             AlexAndBallAnimator();
@@ -204,7 +204,7 @@ public class SoccerTrainingView : CommonViewManager
     public void PauseGame()
     {
         m_ballBeginRotate = false;
-        m_notPaused = false;
+        m_isPlaying = false;
     }
     public bool IsOver()
     {
@@ -247,7 +247,7 @@ public class SoccerTrainingView : CommonViewManager
         //结束改变状态
         m_gameOver = true;
         m_ballBeginRotate = false;
-        m_notPaused = false;
+        m_isPlaying = false;
         alexByBallAnimator.Play("alex_breath");
         netAnimator.Play("None");
         StopAllCoroutines();
@@ -302,7 +302,7 @@ public class SoccerTrainingView : CommonViewManager
         m_resetTime = 30;
         SoccerTrainingController.Instance.ui.SetResetTime(Mathf.RoundToInt(m_resetTime));
         SoccerTrainingController.Instance.ui.SetScoreTime(Mathf.RoundToInt(m_myScore));
-        m_notPaused = true;
+        m_isPlaying = true;
         BeginBallGame();
     }
     void GoToNextLv()
@@ -351,10 +351,10 @@ public class SoccerTrainingView : CommonViewManager
     void ToolsColliderLister()
     {
 
-        Transform unusedSelected = null;
+        Transform selected = null;
         ToolAddLister(combTrans, (t) =>
         {
-            ToolDoLister(t, combBc2d.transform, "combBc2d", ref m_combTrigger,ref unusedSelected);
+            ToolDoLister(t, combBc2d.transform, "combBc2d", ref m_combTrigger,ref selected);
 
         });
         ToolAddLister(spiritbulbTrans, (t) =>
@@ -368,20 +368,20 @@ public class SoccerTrainingView : CommonViewManager
             ToolDoListerByOnly(t, grassBc2d1.transform, "grass1", ref grass1Trigger, ref m_grassSelectTrans);
             ToolDoListerByOnly(t, grassBc2d2.transform, "grass2", ref grass2Trigger, ref m_grassSelectTrans);
             ToolDoListerByOnly(t, grassBc2d3.transform, "grass3", ref grass3Trigger, ref m_grassSelectTrans);
-            ToolDoLister(t, garbageBc2d.transform, "garbageCollider", ref garbageTrigger, ref unusedSelected);    
+            ToolDoLister(t, garbageBc2d.transform, "garbageCollider", ref garbageTrigger, ref selected);    
         });
         ToolAddLister(iceBagTrans, (t) =>
         {
-            ToolDoLister(t, iceBc2d.transform, "big1", ref iceTrigger, ref unusedSelected);
+            ToolDoLister(t, iceBc2d.transform, "big1", ref iceTrigger, ref selected);
         });
         ToolAddLister(clothTrans, (t) =>
         {
-            ToolDoLister(t, clothBc2d.transform, "clothBc2d", ref clothTrigger, ref unusedSelected);
+            ToolDoLister(t, clothBc2d.transform, "clothBc2d", ref clothTrigger, ref selected);
         });
         ToolAddLister(pantsTrans, (t) =>
         {
 
-            ToolDoLister(t, pantsBc2d.transform, "pantsBc2d", ref pantsTrigger, ref unusedSelected);
+            ToolDoLister(t, pantsBc2d.transform, "pantsBc2d", ref pantsTrigger, ref selected);
         });
     }
     void CreateTowerDragLister()
